@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+// The game and its stand-in keep static state (pads, signed-in gamers, music, the console), so
+// the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AvaBash.Tests
+{
+    /// <summary>
+    /// Runs the game as Program does, feeding pad input lines and keeping what it prints.
+    /// </summary>
+    static class GameRun
+    {
+        public static string Output;
+
+        /// <summary>
+        /// Starts the game with the gamers signed in (null: the stand-in's default), plays the
+        /// input lines and returns the game once the input has ended or the game exited.
+        /// </summary>
+        public static AvaBashGame Play(string input, string signedInGamers = null, bool bought = false)
+        {
+            TextWriter oldOut = Console.Out;
+            TextReader oldIn = Console.In;
+            StringWriter output = new StringWriter();
+            Environment.SetEnvironmentVariable("SIGNED_IN_GAMERS", signedInGamers);
+            Guide.SimulateTrialMode = !bought;
+            Console.SetOut(TextWriter.Synchronized(output));
+            Console.SetIn(new StringReader(input));
+            AvaBashGame game = new AvaBashGame();
+            try
+            {
+                game.Run();
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetIn(oldIn);
+                Guide.SimulateTrialMode = true;
+                Output = output.ToString();
+            }
+            return game;
+        }
+
+        public static ScreenManager Screens(this AvaBashGame game)
+        {
+            return game.Components.OfType<ScreenManager>().Single();
+        }
+
+        public static GameScreen Top(this AvaBashGame game)
+        {
+            return game.Screens().GetScreens().Last();
+        }
+
+        /// <summary>
+        /// The screen lines printed, without their frame numbers.
+        /// </summary>
+        public static string[] ScreenLines()
+        {
+            return Output.Split('\n').Where(l => l.StartsWith("frame "))
+                         .Select(l => l.Substring(l.IndexOf(": ") + 2).TrimEnd('\r')).ToArray();
+        }
+    }
+}
