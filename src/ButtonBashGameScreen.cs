@@ -386,15 +386,22 @@ namespace AvaBash
                         playerScores.Sort();
 
                         Int32 currentPlace = 1;
-                        float playerHeight = 0.0f;
+                        float playerHeight = playerScores[0].Score;
 
                         // Equal scores share a place. currentPlace only moves forward when a score
                         // differs from the one before it. Example: heights 2.0, 2.0, 1.5 give
-                        // places 1, 1, 2. Because playerHeight starts at 0, the first entry
-                        // advances the counter after it is recorded, unless its score is exactly
-                        // 0.
+                        // places 1, 1, 2.
                         foreach (PlayerScore player in playerScores)
                         {
+                            // Store information about the players winning position
+                            // based on their score - if it's the same as the player before
+                            // then they are both winners.
+                            if (player.Score != playerHeight)
+                            {
+                                playerHeight = player.Score;
+                                currentPlace++;
+                            }
+
                             // A fresh copy is sent to the shared score table with a single place
                             // count set. The local entry only gets CurrentPlace, which GetPosition
                             // reads when choosing an animation and when drawing.
@@ -419,15 +426,6 @@ namespace AvaBash
                             thisPlayer.CurrentPlace = currentPlace;
                             player.CurrentPlace = currentPlace;
                             ScreenManager.PlayerScores.AddScore(thisPlayer);
-
-                            // Store information about the players winning position
-                            // based on their score - if it's the same as the player before
-                            // then they are both winners.
-                            if (player.Score != playerHeight)
-                            {
-                                playerHeight = player.Score;
-                                currentPlace++;
-                            }
                         }
 
                         placingDone = true;

@@ -448,14 +448,19 @@ namespace AvaBash
                         // height of that player's pedestal.
                         playerScores.Sort();
                         
-                        // A place is given to an entry before it is compared. The counter then
-                        // advances whenever that entry's score differs from the one before it.
-                        // topScore starts at 0, so the first entry gets 1 and the counter goes to
-                        // 2 unless its score is 0.
+                        // The counter advances whenever an entry's score differs from the one
+                        // before it, before the entry is given its place, so equal scores share a
+                        // place. topScore starts at the best score, so the first entry gets 1.
                         int currentPlace = 1;
-                        float topScore = 0;
+                        float topScore = playerScores[0].Score;
                         foreach (PlayerScore ps in playerScores)
                         {
+                            if (ps.Score != topScore)
+                            {
+                                topScore = ps.Score;
+                                currentPlace++;
+                            }
+
                             // Records a fresh copy that carries only this game's place tally,
                             // while ps keeps the place for GetPosition.
                             PlayerScore playerScore = new PlayerScore(ps.Player, ps.PlayerType, ps.Score);
@@ -481,12 +486,6 @@ namespace AvaBash
                             ps.CurrentPlace = currentPlace;
 
                             ScreenManager.PlayerScores.AddScore(playerScore);
-
-                            if (ps.Score != topScore)
-                            {
-                                topScore = ps.Score;
-                                currentPlace++;
-                            }
                         }       
                     
                         placingDone = true;

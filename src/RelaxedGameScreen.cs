@@ -418,9 +418,19 @@ namespace AvaBash
                         playerScores.Sort();
 
                         int placing = 1;
-                        float playerScore = 0;
+                        float playerScore = playerScores[0].Score;
                         foreach (PlayerScore score in playerScores)
                         {
+                            // Placing only goes up when the score differs from the one before, so
+                            // players on equal pedestal heights can share a placing. The first
+                            // entry has the leader's score, which means the leader ends up with
+                            // placing 1.
+                            if (score.Score != playerScore)
+                            {
+                                playerScore = score.Score;
+                                placing++;
+                            }
+
                             PlayerScore newScore = new PlayerScore(score.Player, score.PlayerType, score.Score);
                             switch (placing)
                             {
@@ -442,16 +452,6 @@ namespace AvaBash
                             score.CurrentPlace = placing;
 
                             ScreenManager.PlayerScores.AddScore(newScore);
-
-                            // Placing only goes up when the score differs from the one before, so
-                            // players on equal pedestal heights can share a placing. The first
-                            // entry always differs from 0, which means the leader ends up with
-                            // placing 1.
-                            if (score.Score != playerScore)
-                            {
-                                playerScore = score.Score;
-                                placing++;
-                            }
                         }
                         placingDone = true;
                     }

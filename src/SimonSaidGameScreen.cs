@@ -353,9 +353,13 @@ namespace AvaBash
                         this.playerScores.Sort();
 
                         int calcPos = 1;
-                        float currentScore = 0;
+                        float currentScore = playerScores[0].Score;
                         foreach (PlayerScore ps in playerScores)
                         {
+                            // A place only advances when the score differs from the previous one,
+                            // so players with equal pedestal heights share a place. Because
+                            // currentScore starts at the best score, the first entry is first.
+                            if (ps.Score != currentScore) { currentScore = ps.Score; calcPos++; }
                             // A fresh PlayerScore carries only this round's placing into the
                             // screen manager's running totals, while ps keeps the place for
                             // GetPosition on this screen.
@@ -381,11 +385,6 @@ namespace AvaBash
                             newPs.CurrentPlace = calcPos;
                             ps.CurrentPlace = calcPos;
                             this.ScreenManager.PlayerScores.AddScore(newPs);
-                            // A place only advances when the score differs from the previous one,
-                            // so players with equal pedestal heights share a place. Because
-                            // currentScore starts at 0, the first entry advances calcPos unless
-                            // its score is exactly 0.
-                            if (ps.Score != currentScore) { currentScore = ps.Score; calcPos++; }
                         }
                         placingDone = true;
                         #endregion
