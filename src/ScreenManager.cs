@@ -112,7 +112,7 @@ namespace AvaBash
         public bool ScoringActive;
 
         public bool TrialOver;
-        public float ElapsedTrialTime;
+        public double ElapsedTrialTime;
 
         public PlayerScoreTable PlayerScores = new PlayerScoreTable();
 
@@ -295,7 +295,7 @@ namespace AvaBash
 
             if (!TrialOver)
             {
-                ElapsedTrialTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                ElapsedTrialTime += gameTime.ElapsedGameTime.TotalSeconds;
                 if (ElapsedTrialTime >= TRIALTIME)
                 {
                     TrialOver = true;
