@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -23,14 +24,23 @@ namespace AvaBash.Tests
         /// </summary>
         public static AvaBashGame Play(string input, string signedInGamers = null, bool bought = false)
         {
+            return Play((game, printed) => new StringReader(input), signedInGamers, bought);
+        }
+
+        /// <summary>
+        /// As Play, with input from a reader made for the game and the text it has printed so far,
+        /// so that the input can react to what the game shows.
+        /// </summary>
+        public static AvaBashGame Play(Func<AvaBashGame, StringBuilder, TextReader> input, string signedInGamers = null, bool bought = false)
+        {
             TextWriter oldOut = Console.Out;
             TextReader oldIn = Console.In;
             StringWriter output = new StringWriter();
             Environment.SetEnvironmentVariable("SIGNED_IN_GAMERS", signedInGamers);
             Guide.SimulateTrialMode = !bought;
             Console.SetOut(TextWriter.Synchronized(output));
-            Console.SetIn(new StringReader(input));
             AvaBashGame game = new AvaBashGame();
+            Console.SetIn(input(game, output.GetStringBuilder()));
             try
             {
                 game.Run();
