@@ -231,14 +231,6 @@ namespace AvaBash
             return theObject;
         }
 
-        protected override void UnloadContent()
-        {
-            foreach (GameScreen screen in screens)
-            {
-                screen.UnloadContent();
-            }
-        }
-
         #endregion
 
         #region Update and Draw

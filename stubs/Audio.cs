@@ -8,7 +8,7 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public enum AudioStopOptions { AsAuthored, Immediate }
 
-    public class AudioEngine : IDisposable
+    public class AudioEngine
     {
         internal readonly List<Cue> playing = new List<Cue>();
 
@@ -26,18 +26,14 @@ namespace Microsoft.Xna.Framework.Audio
                 playing.Clear();
             }
         }
-
-        public void Dispose() { }
     }
 
-    public class WaveBank : IDisposable
+    public class WaveBank
     {
         public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename) { }
-
-        public void Dispose() { }
     }
 
-    public class SoundBank : IDisposable
+    public class SoundBank
     {
         private readonly AudioEngine engine;
 
@@ -46,24 +42,22 @@ namespace Microsoft.Xna.Framework.Audio
         public Cue GetCue(string name) { return new Cue(name, engine); }
 
         public void PlayCue(string name) { GetCue(name).Play(); }
-
-        public void Dispose() { }
     }
 
-    public class Cue : IDisposable
+    public class Cue
     {
         private enum State { Prepared, Playing, Paused, Stopped }
 
+        private readonly string name;
         private readonly AudioEngine engine;
         private State state = State.Prepared;
 
         internal Cue(string name, AudioEngine engine)
         {
-            Name = name;
+            this.name = name;
             this.engine = engine;
         }
 
-        public string Name { get; private set; }
         public bool IsPrepared { get { return state == State.Prepared; } }
         public bool IsPlaying { get { return state == State.Playing; } }
         public bool IsPaused { get { return state == State.Paused; } }
@@ -72,8 +66,8 @@ namespace Microsoft.Xna.Framework.Audio
         public void Play()
         {
             if (state != State.Prepared)
-                throw new InvalidOperationException("Cue " + Name + " has already been played.");
-            Console.Out.WriteLine("cue: " + Name);
+                throw new InvalidOperationException("Cue " + name + " has already been played.");
+            Console.Out.WriteLine("cue: " + name);
             Start();
         }
 
@@ -107,7 +101,5 @@ namespace Microsoft.Xna.Framework.Audio
             lock (engine.playing)
                 engine.playing.Add(this);
         }
-
-        public void Dispose() { }
     }
 }

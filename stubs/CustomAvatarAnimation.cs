@@ -45,14 +45,12 @@ namespace CustomAvatarAnimation
 
         public CustomAvatarAnimationPlayer(string name, TimeSpan length, List<Keyframe> keyframes)
         {
-            Name = name;
             Length = length;
             this.keyframes = new List<Keyframe>(keyframes);
             this.keyframes.Sort((a, b) => a.Time.CompareTo(b.Time));
             CurrentPosition = TimeSpan.Zero;
         }
 
-        public string Name { get; private set; }
         public TimeSpan Length { get; private set; }
         public TimeSpan CurrentPosition { get; set; }
         public ReadOnlyCollection<Matrix> BoneTransforms { get { return new ReadOnlyCollection<Matrix>(transforms); } }

@@ -26,12 +26,7 @@ namespace Microsoft.Xna.Framework
         public TimeSpan ElapsedGameTime { get; private set; }
     }
 
-    public interface IGameComponent
-    {
-        void Initialize();
-    }
-
-    public class GameComponent : IGameComponent, IDisposable
+    public class GameComponent
     {
         public GameComponent(Game game) { Game = game; }
 
@@ -40,8 +35,6 @@ namespace Microsoft.Xna.Framework
         public virtual void Initialize() { }
 
         public virtual void Update(GameTime gameTime) { }
-
-        public void Dispose() { }
     }
 
     public class DrawableGameComponent : GameComponent
@@ -58,25 +51,17 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void LoadContent() { }
 
-        protected virtual void UnloadContent() { }
-
         public virtual void Draw(GameTime gameTime) { }
     }
 
-    public class GameComponentCollection : Collection<IGameComponent> { }
+    public class GameComponentCollection : Collection<GameComponent> { }
 
+    /// <summary>
+    /// The game registers no services, so none is found.
+    /// </summary>
     public class GameServiceContainer : IServiceProvider
     {
-        private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
-
-        public void AddService(Type type, object provider) { services[type] = provider; }
-
-        public object GetService(Type type)
-        {
-            object provider;
-            services.TryGetValue(type, out provider);
-            return provider;
-        }
+        public object GetService(Type type) { return null; }
     }
 
     public class GraphicsDeviceManager
@@ -94,6 +79,8 @@ namespace Microsoft.Xna.Framework
 
     public class Game : IDisposable
     {
+        private static readonly TimeSpan frameTime = TimeSpan.FromTicks(166667);
+
         internal GraphicsDeviceManager graphicsDeviceManager;
         private bool exiting;
 
@@ -102,92 +89,63 @@ namespace Microsoft.Xna.Framework
             Services = new GameServiceContainer();
             Components = new GameComponentCollection();
             Content = new ContentManager(Services);
-            TargetElapsedTime = TimeSpan.FromTicks(166667);
-            IsActive = true;
         }
 
         public GameServiceContainer Services { get; private set; }
         public GameComponentCollection Components { get; private set; }
-        public ContentManager Content { get; set; }
+        public ContentManager Content { get; private set; }
         public GraphicsDevice GraphicsDevice { get; private set; }
-        public TimeSpan TargetElapsedTime { get; set; }
-        public bool IsActive { get; private set; }
+
+        /// <summary>
+        /// The console window always has the focus.
+        /// </summary>
+        public bool IsActive { get { return true; } }
 
         public void Exit() { exiting = true; }
 
         /// <summary>
-        /// The stand-in steps game time by TargetElapsedTime whatever the wall clock does, so there is
-        /// no long frame to forget.
+        /// The stand-in steps game time by 1/60 s whatever the wall clock does, so there is no
+        /// long frame to forget.
         /// </summary>
         public void ResetElapsedTime() { }
 
-        protected virtual void Initialize()
-        {
-            foreach (IGameComponent component in new List<IGameComponent>(Components))
-                component.Initialize();
-            LoadContent();
-        }
-
-        protected virtual void LoadContent() { }
-
-        protected virtual void UnloadContent() { }
-
-        protected virtual void Update(GameTime gameTime)
-        {
-            foreach (IGameComponent component in new List<IGameComponent>(Components))
-            {
-                GameComponent updateable = component as GameComponent;
-                if (updateable != null)
-                    updateable.Update(gameTime);
-            }
-        }
-
-        protected virtual void Draw(GameTime gameTime)
-        {
-            foreach (IGameComponent component in new List<IGameComponent>(Components))
-            {
-                DrawableGameComponent drawable = component as DrawableGameComponent;
-                if (drawable != null)
-                    drawable.Draw(gameTime);
-            }
-        }
-
         public void Run()
         {
-            int width = graphicsDeviceManager != null ? graphicsDeviceManager.PreferredBackBufferWidth : 800;
-            int height = graphicsDeviceManager != null ? graphicsDeviceManager.PreferredBackBufferHeight : 600;
-            GraphicsDevice = new GraphicsDevice(width, height);
-            GamePad.Reset();
-            Initialize();
+            GraphicsDevice = new GraphicsDevice(graphicsDeviceManager.PreferredBackBufferWidth,
+                                                graphicsDeviceManager.PreferredBackBufferHeight);
+            GamePad.SetFrame("");
+            foreach (GameComponent component in new List<GameComponent>(Components))
+                component.Initialize();
 
             TimeSpan total = TimeSpan.Zero;
             string line;
             while (!exiting && (line = Console.In.ReadLine()) != null)
             {
                 int frames;
-                if (!int.TryParse(line.Trim(), out frames))
-                {
-                    frames = 1;
-                    GamePad.SetFrame(line);
-                }
+                if (int.TryParse(line.Trim(), out frames))
+                    line = "";
                 else
-                {
-                    GamePad.SetFrame("");
-                }
+                    frames = 1;
+                GamePad.SetFrame(line);
 
                 for (int i = 0; i < frames && !exiting; i++)
                 {
-                    total += TargetElapsedTime;
-                    GameTime gameTime = new GameTime(total, TargetElapsedTime, total, TargetElapsedTime);
+                    total += frameTime;
+                    GameTime gameTime = new GameTime(total, frameTime, total, frameTime);
                     GraphicsDevice.Frame++;
-                    Update(gameTime);
+                    foreach (GameComponent component in new List<GameComponent>(Components))
+                        component.Update(gameTime);
                     if (exiting)
                         break;
-                    Draw(gameTime);
+                    foreach (GameComponent component in new List<GameComponent>(Components))
+                    {
+                        DrawableGameComponent drawable = component as DrawableGameComponent;
+                        if (drawable != null)
+                            drawable.Draw(gameTime);
+                    }
                     GraphicsDevice.Present();
                 }
             }
-            UnloadContent();
         }
 
         public void Dispose() { }

@@ -202,12 +202,13 @@ namespace Microsoft.Xna.Framework.GamerServices
         private static readonly ReadOnlyCollection<Matrix> restPose =
             new ReadOnlyCollection<Matrix>(new Matrix[AvatarRenderer.BoneCount]);
 
+        /// <summary>
+        /// Every preset plays for the same length here.
+        /// </summary>
         public AvatarAnimation(AvatarAnimationPreset animationPreset)
         {
-            Preset = animationPreset;
         }
 
-        public AvatarAnimationPreset Preset { get; private set; }
         public TimeSpan Length { get { return TimeSpan.FromSeconds(2); } }
         public TimeSpan CurrentPosition { get; set; }
         public ReadOnlyCollection<Matrix> BoneTransforms { get { return restPose; } }
@@ -222,7 +223,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public class AvatarRenderer : IDisposable
+    public class AvatarRenderer
     {
         public const int BoneCount = 71;
 
@@ -233,7 +234,5 @@ namespace Microsoft.Xna.Framework.GamerServices
         public Matrix Projection { get; set; }
 
         public void Draw(IList<Matrix> bones, AvatarExpression expression) { }
-
-        public void Dispose() { }
     }
 }

@@ -94,7 +94,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Height = height;
         }
 
-        public string Name { get; set; }
+        public string Name { get; private set; }
         public int Width { get; private set; }
         public int Height { get; private set; }
     }
@@ -123,8 +123,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private readonly GraphicsDevice device;
 
         public SpriteBatch(GraphicsDevice graphicsDevice) { device = graphicsDevice; }
-
-        public void Begin() { }
 
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { }
 

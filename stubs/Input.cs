@@ -30,8 +30,6 @@ namespace Microsoft.Xna.Framework.Input
         LeftThumbstickRight = 0x40000000
     }
 
-    public enum Keys { None }
-
     public struct GamePadThumbSticks
     {
         private readonly Vector2 left;
@@ -78,8 +76,6 @@ namespace Microsoft.Xna.Framework.Input
 
         public static GamePadState GetState(PlayerIndex playerIndex) { return states[(int)playerIndex]; }
 
-        internal static void Reset() { SetFrame(""); }
-
         /// <summary>
         /// Sets the four pads from one input line. Unknown tokens are reported and ignored.
         /// </summary>
@@ -112,17 +108,15 @@ namespace Microsoft.Xna.Framework.Input
         }
     }
 
+    /// <summary>
+    /// No key is ever down.
+    /// </summary>
     public struct KeyboardState
     {
-        public bool IsKeyDown(Keys key) { return false; }
-
-        public bool IsKeyUp(Keys key) { return true; }
     }
 
     public static class Keyboard
     {
-        public static KeyboardState GetState() { return new KeyboardState(); }
-
         public static KeyboardState GetState(PlayerIndex playerIndex) { return new KeyboardState(); }
     }
 }

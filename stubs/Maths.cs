@@ -8,8 +8,6 @@ namespace Microsoft.Xna.Framework
 
     public static class MathHelper
     {
-        public const float PiOver4 = (float)(Math.PI / 4);
-
         public static float ToRadians(float degrees) { return (float)(degrees * Math.PI / 180.0); }
 
         public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
@@ -34,7 +32,6 @@ namespace Microsoft.Xna.Framework
         public bool Equals(Vector2 other) { return X == other.X && Y == other.Y; }
         public override bool Equals(object obj) { return obj is Vector2 && Equals((Vector2)obj); }
         public override int GetHashCode() { return HashCode.Combine(X, Y); }
-        public override string ToString() { return "{X:" + X + " Y:" + Y + "}"; }
     }
 
     public struct Vector3 : IEquatable<Vector3>
@@ -75,7 +72,6 @@ namespace Microsoft.Xna.Framework
         public bool Equals(Vector3 other) { return X == other.X && Y == other.Y && Z == other.Z; }
         public override bool Equals(object obj) { return obj is Vector3 && Equals((Vector3)obj); }
         public override int GetHashCode() { return HashCode.Combine(X, Y, Z); }
-        public override string ToString() { return "{X:" + X + " Y:" + Y + " Z:" + Z + "}"; }
     }
 
     /// <summary>
