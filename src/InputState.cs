@@ -14,7 +14,6 @@ namespace AvaBash
         public readonly KeyboardState[] CurrentKeyboardStates = new KeyboardState[MaxInputs];
         public readonly GamePadState[] CurrentGamePadStates = new GamePadState[MaxInputs];
 
-        public readonly KeyboardState[] LastKeyboardStates = new KeyboardState[MaxInputs];
         public readonly GamePadState[] LastGamePadStates = new GamePadState[MaxInputs];
 
         /// <summary>
@@ -26,7 +25,6 @@ namespace AvaBash
         {
             for (int i = 0; i < MaxInputs; i++)
             {
-                LastKeyboardStates[i] = CurrentKeyboardStates[i];
                 LastGamePadStates[i] = CurrentGamePadStates[i];
 
                 CurrentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
