@@ -54,7 +54,7 @@ namespace AvaBash
     class Menu
     {
         /// <summary>
-        /// The selected entry's text is drawn this far to the right of its texture's left edge.
+        /// Each entry's text is drawn this far to the right of its texture's left edge.
         /// </summary>
         const float TEXTINDENT = 20;
 
@@ -113,7 +113,8 @@ namespace AvaBash
         {
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
-            Vector2 titlePosition = items.Count > 0 ? items[0].Position : Vector2.Zero;
+            // The title sits a line above the first entry.
+            Vector2 titlePosition = items[0].Position;
             titlePosition.Y -= font.LineSpacing;
             spriteBatch.DrawString(font, title, titlePosition, Color.White);
 
@@ -125,12 +126,10 @@ namespace AvaBash
                                        i == selected ? Color.Yellow : Color.White);
             }
 
-            if (items.Count > 0)
-            {
-                MenuItem last = items[items.Count - 1];
-                spriteBatch.DrawString(font, items[selected].Description,
-                                       last.Position + new Vector2(0, selectedTexture.Height * 0.3f), Color.White);
-            }
+            // The description goes under the last entry.
+            MenuItem last = items[items.Count - 1];
+            spriteBatch.DrawString(font, items[selected].Description,
+                                   last.Position + new Vector2(0, selectedTexture.Height * 0.3f), Color.White);
 
             spriteBatch.End();
         }
