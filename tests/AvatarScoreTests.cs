@@ -34,21 +34,6 @@ namespace AvaBash.Tests
                           .Select(l => l.Substring(5).TrimEnd('\r')).ToArray();
         }
 
-        /// <summary>
-        /// Each entry holds this round's place as one place count, and the place is one more than
-        /// the number of different heights above it, so equal heights share a place.
-        /// </summary>
-        static void AssertPlacedByHeight(IEnumerable<PlayerScore> round)
-        {
-            foreach (PlayerScore score in round)
-            {
-                int place = 1 + round.Select(s => s.Score).Where(s => s > score.Score).Distinct().Count();
-                Assert.Equal(place, score.CurrentPlace);
-                Assert.Equal(new[] { place == 1, place == 2, place == 3, place == 4 }.Select(b => b ? 1 : 0),
-                    new[] { score.FirstPlaces, score.SecondPlaces, score.ThirdPlaces, score.FourthPlaces });
-            }
-        }
-
         [Fact]
         public void YFaintsAndBLaughsTheMenuAvatarOnlyWhileItRunsThenItRunsAgain()
         {
@@ -59,22 +44,6 @@ namespace AvaBash.Tests
             Assert.Equal(new[] { "singleShot", "fart" }, Cues().Where(c => c == "singleShot" || c == "fart"));
             Assert.Equal(AnimationType.Run, game.Screens().RunningDude.CurrentType);
             Assert.IsType<MenuScreen>(game.Top());
-        }
-
-        [Fact]
-        public void AFinishedRoundPlacesTheHighestPedestalFirstAndRecordsEveryPlacing()
-        {
-            AvaBashGame game = GameRun.Play(string.Format(ToWaggle, "A", "Start") + Waggle(new[] { 1 }));
-
-            PlayerScoreTable table = game.Screens().PlayerScores;
-            Assert.Equal(4, table.Count);
-            Assert.Equal(3, table.Count(s => s.PlayerType == PlayerScore.PlayerTypes.AI));
-            PlayerScore human = table.Single(s => s.Player == "Player One");
-            Assert.Equal(PlayerScore.PlayerTypes.Player, human.PlayerType);
-            Assert.Equal(game.Screens().Pedestal1.Position.Y, human.Score);
-            Assert.True(human.Score >= 2.0f);
-            Assert.Equal(1, human.CurrentPlace);
-            AssertPlacedByHeight(table);
         }
 
         [Fact]

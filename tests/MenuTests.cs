@@ -45,17 +45,10 @@ namespace AvaBash.Tests
         }
 
         [Fact]
-        public void MainMenuMovesMakesTheAvatarFaintAndLaughAndOpensItsMenus()
+        public void MainMenuMovesAndOpensItsMenus()
         {
             AvaBashGame game = GameRun.Play("DPadDown\n\nLeftThumbstickDown\n\nLeftThumbstickUp\n");
             Assert.Equal("Tell A Friend", Selected());
-
-            // Y faints, B laughs once the faint (two seconds) is over, and Y faints again after
-            // the laugh: each starts only from running, so the avatar ran again in between.
-            game = GameRun.Play("Y\n\nB\n130\nB\n\nY\n130\nY\n5\n");
-            Assert.Equal(2, Count("cue: singleShot"));
-            Assert.Equal(1, Count("cue: fart"));
-            Assert.Equal(AnimationType.Faint, game.Screens().RunningDude.CurrentType);
 
             GameRun.Play("A\n10\n");
             Assert.Contains("Play Menu | " + SelectedMark + "Waggle", LastLine());
