@@ -21,12 +21,6 @@ namespace AvaBash.Tests
 
         static readonly string[] CorrectSounds = { "chime", "boing", "twotone", "fart" };
 
-        /// <summary>
-        /// "Press # to Continue" on its message box, drawn a character at a time with # as the A
-        /// button.
-        /// </summary>
-        const string Continue = "<Assets\\textures\\messageBox> | P | r | e | s |   | <Assets\\buttons\\smallA> |   | t | o |   | C | o | n | t | i | n | u | e";
-
         [Fact]
         public void QuickFingersIsWonByPressingTheShownButtonFirst()
         {
@@ -152,13 +146,13 @@ namespace AvaBash.Tests
             string[] lines = GameRun.Output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
             int fanfare = Array.IndexOf(lines, "cue: fanfare");
             int applause = Array.IndexOf(lines, "cue: applause");
-            int shownContinue = Array.FindIndex(lines, l => l.StartsWith("frame ") && l.Contains(Continue));
+            int shownContinue = Array.FindIndex(lines, l => l.StartsWith("frame ") && l.Contains(GameRun.PressToContinue));
             Assert.InRange(fanfare, 0, applause - 1);
             Assert.InRange(shownContinue, applause + 1, lines.Length);
             // The winning frame is the last screen printed before the cues; the fanfare plays on the
             // next frame, the applause on the one after, and the message shows on the 300th frame
             // (five seconds) of applause.
-            Assert.Equal(301, FrameOf(lines[shownContinue]) - FrameOf(lines.Take(applause).Last(l => l.StartsWith("frame "))));
+            Assert.Equal(301, GameRun.FrameOf(lines[shownContinue]) - GameRun.FrameOf(lines.Take(applause).Last(l => l.StartsWith("frame "))));
 
             PlayerScore winner = game.Screens().PlayerScores.Single(s => s.CurrentPlace == 1);
             Assert.Equal("Player One", winner.Player);
@@ -228,11 +222,6 @@ namespace AvaBash.Tests
             string[] sequence = ((List<Buttons>)field.GetValue(screen)).Select(b => b.ToString()).ToArray();
             Assert.Equal(shown, sequence.Where((b, i) => i == 0 || b != sequence[i - 1]));
             return sequence;
-        }
-
-        static int FrameOf(string line)
-        {
-            return int.Parse(line.Substring(6, line.IndexOf(':') - 6));
         }
 
         /// <summary>
@@ -309,7 +298,7 @@ namespace AvaBash.Tests
             {
                 if (playing)
                 {
-                    if (!screen.Contains(Continue))
+                    if (!screen.Contains(GameRun.PressToContinue))
                     {
                         string[] shown = new string[0];
                         if (newScreen)

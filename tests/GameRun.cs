@@ -19,6 +19,20 @@ namespace AvaBash.Tests
         public static string Output;
 
         /// <summary>
+        /// "Press # to Continue" on its message box, drawn a character at a time with # as the A
+        /// button, as the game screens show it at the end of a round.
+        /// </summary>
+        public const string PressToContinue = "<Assets\\textures\\messageBox> | P | r | e | s |   | <Assets\\buttons\\smallA> |   | t | o |   | C | o | n | t | i | n | u | e";
+
+        /// <summary>
+        /// The frame number of a printed screen line.
+        /// </summary>
+        public static int FrameOf(string line)
+        {
+            return int.Parse(line.Substring(6, line.IndexOf(':') - 6));
+        }
+
+        /// <summary>
         /// Starts the game with the gamers signed in (null: the stand-in's default), plays the
         /// input lines and returns the game once the input has ended or the game exited.
         /// </summary>

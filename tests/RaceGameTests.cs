@@ -25,8 +25,6 @@ namespace AvaBash.Tests
         const int StepsToWin = 91;
         const float StartHeight = -2.5133057f;
 
-        const string PressToContinue = "<Assets\\textures\\messageBox> | P | r | e | s |   | <Assets\\buttons\\smallA> |   | t | o |   | C | o | n | t | i | n | u | e";
-
         [Fact]
         public void WagglingTheStickFromSideToSideWinsWaggle()
         {
@@ -185,7 +183,7 @@ namespace AvaBash.Tests
         {
             AssertInOrder("has joined",
                           "<Assets\\backgrounds\\" + background + "> |  | <Assets\\buttons\\smallA> | Continue",
-                          "cue: 321go", ": GO!", "cue: fanfare", "cue: applause", PressToContinue,
+                          "cue: 321go", ": GO!", "cue: fanfare", "cue: applause", GameRun.PressToContinue,
                           "Main Menu | <Assets\\textures\\selected> | Play");
 
             string[] countdown = GameRun.ScreenLines().Select(l => l.Split(" | ")[0])
@@ -194,8 +192,8 @@ namespace AvaBash.Tests
 
             if (winFrame >= 0)
             {
-                string promptLine = GameRun.Output.Split('\n').First(l => l.StartsWith("frame ") && l.Contains(PressToContinue));
-                int promptFrame = int.Parse(promptLine.Substring(6, promptLine.IndexOf(':') - 6));
+                string promptLine = GameRun.Output.Split('\n').First(l => l.StartsWith("frame ") && l.Contains(GameRun.PressToContinue));
+                int promptFrame = GameRun.FrameOf(promptLine);
                 Assert.InRange(promptFrame - winFrame, 300, 305);
             }
         }
