@@ -1,8 +1,8 @@
 // Stand-in for the XNA Framework 3.1 renderer (Microsoft.Xna.Framework.Graphics). Nothing is
 // drawn: GraphicsDevice.Present() prints one line "frame N: ..." listing, in draw order, the text
 // of each SpriteBatch.DrawString and the asset name of each texture drawn with SpriteBatch.Draw,
-// with repeated neighbours folded, whenever it differs from the last line printed. 3D models draw
-// nothing.
+// an item drawn N times in a row (N > 1) printed once followed by " xN", whenever it differs from
+// the last line printed. 3D models draw nothing.
 using System;
 using System.Collections.Generic;
 
@@ -41,6 +41,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private readonly object sync = new object();
         private readonly List<string> drawn = new List<string>();
+        private readonly List<int> times = new List<int>();
         private string lastPrinted;
 
         public GraphicsDevice(int width, int height)
@@ -65,8 +66,15 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             lock (sync)
             {
-                if (drawn.Count == 0 || drawn[drawn.Count - 1] != item)
+                if (drawn.Count > 0 && drawn[drawn.Count - 1] == item)
+                {
+                    times[times.Count - 1]++;
+                }
+                else
+                {
                     drawn.Add(item);
+                    times.Add(1);
+                }
             }
         }
 
@@ -74,8 +82,14 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             lock (sync)
             {
+                for (int i = 0; i < drawn.Count; i++)
+                {
+                    if (times[i] > 1)
+                        drawn[i] += " x" + times[i];
+                }
                 string screen = string.Join(" | ", drawn);
                 drawn.Clear();
+                times.Clear();
                 if (screen != lastPrinted)
                 {
                     lastPrinted = screen;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace AvaBash.Tests
@@ -24,7 +22,7 @@ namespace AvaBash.Tests
         [Fact]
         public void QuickFingersIsWonByPressingTheShownButtonFirst()
         {
-            AvaBashGame game = PlayRound("Quick Fingers", true, (screen, shown, printed) => Type(shown));
+            AvaBashGame game = PlayRound("Quick Fingers", true, (shown, printed) => Type(shown));
 
             AssertWonAndBackOnTheMenu(game, "quickFingers");
             // The first right answer closes the prompt, so the computer players never climbed.
@@ -35,7 +33,7 @@ namespace AvaBash.Tests
         [Fact]
         public void RelaxedIsWonByRepeatingTheSixShownButtons()
         {
-            AvaBashGame game = PlayRound("Relaxed", true, (screen, shown, printed) => Type(Sequence(screen, shown)));
+            AvaBashGame game = PlayRound("Relaxed", true, (shown, printed) => Type(shown));
 
             AssertWonAndBackOnTheMenu(game, "relaxed");
             // Everyone answers each prompt, so the computer players climbed as well.
@@ -45,7 +43,7 @@ namespace AvaBash.Tests
         [Fact]
         public void SimonSaidIsWonInTheTrialByRepeatingTheFourShownButtonsFirst()
         {
-            AvaBashGame game = PlayRound("Simon Said", false, (screen, shown, printed) => Type(Sequence(screen, shown)));
+            AvaBashGame game = PlayRound("Simon Said", false, (shown, printed) => Type(shown));
 
             AssertWonAndBackOnTheMenu(game, "simonSaid");
             Assert.All(game.Screens().PlayerScores.Where(s => s.PlayerType == PlayerScore.PlayerTypes.AI),
@@ -64,7 +62,7 @@ namespace AvaBash.Tests
         public void AWrongPressIsACrossAndLocksThePlayerOut(string entry)
         {
             bool answered = false;
-            AvaBashGame game = PlayRound(entry, true, (screen, shown, printed) =>
+            AvaBashGame game = PlayRound(entry, true, (shown, printed) =>
             {
                 if (answered)
                 {
@@ -104,7 +102,7 @@ namespace AvaBash.Tests
             string[] dPad = { "DPadDown", "DPadLeft", "DPadRight", "DPadUp" };
             List<string> heard = new List<string>();
             bool listening = false;
-            PlayRound(entry, true, (screen, shown, printed) =>
+            PlayRound(entry, true, (shown, printed) =>
             {
                 string sound = CorrectSounds.FirstOrDefault(s => printed.Contains("cue: " + s + Environment.NewLine));
                 if (listening && sound != null)
@@ -164,11 +162,11 @@ namespace AvaBash.Tests
         #region Playing a round
 
         /// <summary>
-        /// What the player types during play: given the game screen, the buttons of a prompt that
-        /// has just appeared (empty on other frames) and the text printed since the last frame, the
-        /// input lines to type next; null ends the input.
+        /// What the player types during play: given the buttons of a prompt that has just appeared
+        /// (empty on other frames) and the text printed since the last frame, the input lines to
+        /// type next; null ends the input.
         /// </summary>
-        delegate IEnumerable<string> Answer(GameScreen screen, string[] shown, string printed);
+        delegate IEnumerable<string> Answer(string[] shown, string printed);
 
         /// <summary>
         /// Plays the game behind a Play menu entry as Program runs it, with Player One on pad 1:
@@ -178,7 +176,7 @@ namespace AvaBash.Tests
         /// </summary>
         static AvaBashGame PlayRound(string entry, bool bought, Answer answer)
         {
-            return GameRun.Play((game, printed) => new Player(game, printed, entry, answer), null, bought);
+            return GameRun.Play((game, printed) => new Player(printed, entry, answer), null, bought);
         }
 
         /// <summary>
@@ -190,7 +188,8 @@ namespace AvaBash.Tests
         }
 
         /// <summary>
-        /// The buttons of a prompt drawn on a screen line, in order, e.g. "X", "LeftShoulder".
+        /// The buttons of a prompt drawn on a screen line, in order, e.g. "X", "LeftShoulder"; an
+        /// icon drawn N times in a row prints once with " xN".
         /// </summary>
         static string[] Shown(string screenLine)
         {
@@ -198,7 +197,8 @@ namespace AvaBash.Tests
             int dPad = Array.IndexOf(items, "<Assets\\buttons\\smallDPad>");
             return items.Take(Math.Max(dPad, 0))
                         .Where(i => i.StartsWith("<Assets\\buttons\\small"))
-                        .Select(i => Icons[i.Substring(21, i.Length - 22)]).ToArray();
+                        .Select(i => i.Split(" x"))
+                        .SelectMany(i => Enumerable.Repeat(Icons[i[0].Substring(21, i[0].Length - 22)], i.Length > 1 ? int.Parse(i[1]) : 1)).ToArray();
         }
 
         static readonly Dictionary<string, string> Icons = new Dictionary<string, string>
@@ -208,23 +208,6 @@ namespace AvaBash.Tests
         };
 
         /// <summary>
-        /// The whole sequence of a Relaxed or Simon Said prompt. The screen line folds repeated
-        /// neighbours (A A B prints as A | B), so the sequence is read from the game screen, and
-        /// must fold to what was shown.
-        /// </summary>
-        static string[] Sequence(GameScreen screen, string[] shown)
-        {
-            if (shown.Length == 0)
-            {
-                return new string[0];
-            }
-            FieldInfo field = screen.GetType().GetField("currentButtons", BindingFlags.NonPublic | BindingFlags.Instance);
-            string[] sequence = ((List<Buttons>)field.GetValue(screen)).Select(b => b.ToString()).ToArray();
-            Assert.Equal(shown, sequence.Where((b, i) => i == 0 || b != sequence[i - 1]));
-            return sequence;
-        }
-
-        /// <summary>
         /// Pad input that reacts to the game: before each frame it reads what the game has printed
         /// since the last frame and gives the input line for the next one.
         /// </summary>
@@ -232,7 +215,6 @@ namespace AvaBash.Tests
         {
             const int MaxFrames = 20000;
 
-            readonly AvaBashGame game;
             readonly StringBuilder printed;
             readonly string entry;
             readonly Answer answer;
@@ -247,9 +229,8 @@ namespace AvaBash.Tests
             bool played;
             bool ended;
 
-            public Player(AvaBashGame game, StringBuilder printed, string entry, Answer answer)
+            public Player(StringBuilder printed, string entry, Answer answer)
             {
-                this.game = game;
                 this.printed = printed;
                 this.entry = entry;
                 this.answer = answer;
@@ -306,7 +287,7 @@ namespace AvaBash.Tests
                             shown = promptShown ? shown : Shown(screen);
                             promptShown = Shown(screen).Length > 0;
                         }
-                        return answer(game.Top(), shown, fresh);
+                        return answer(shown, fresh);
                     }
                     playing = false;
                     played = true;

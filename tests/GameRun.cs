@@ -22,7 +22,7 @@ namespace AvaBash.Tests
         /// "Press # to Continue" on its message box, drawn a character at a time with # as the A
         /// button, as the game screens show it at the end of a round.
         /// </summary>
-        public const string PressToContinue = "<Assets\\textures\\messageBox> | P | r | e | s |   | <Assets\\buttons\\smallA> |   | t | o |   | C | o | n | t | i | n | u | e";
+        public const string PressToContinue = "<Assets\\textures\\messageBox> | P | r | e | s x2 |   | <Assets\\buttons\\smallA> |   | t | o |   | C | o | n | t | i | n | u | e";
 
         /// <summary>
         /// The frame number of a printed screen line.

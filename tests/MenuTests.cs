@@ -114,7 +114,7 @@ namespace AvaBash.Tests
         {
             AvaBashGame game = GameRun.Play("DPadDown\n\nDPadDown\n\nA\n120\n");
             CreditScreen credits = Assert.IsType<CreditScreen>(game.Top());
-            Assert.Contains(GameRun.ScreenLines(), l => l.StartsWith("<Assets\\backgrounds\\ground> | Credits | "));
+            Assert.Contains(GameRun.ScreenLines(), l => l.StartsWith("<Assets\\backgrounds\\ground> | Credits x16 | "));
             object tickerTape = typeof(CreditScreen).GetField("tickerTape", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(credits);
             Vector2 position = (Vector2)typeof(TickerTape).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tickerTape);
             Assert.True(position.X < game.Screens().ViewPort.Width - 50, "the credits have not moved: " + position.X);

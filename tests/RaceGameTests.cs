@@ -125,7 +125,7 @@ namespace AvaBash.Tests
 
             string[] lines = GameRun.ScreenLines();
             Assert.Contains(lines, l => l.Contains("Pad 1: Player One has joined"));
-            Assert.StartsWith("<Assets\\backgrounds\\ground> | Join the game | Pad 1: Player One, press A to join", lines.Last());
+            Assert.StartsWith("<Assets\\backgrounds\\ground> | Join the game x16 | Pad 1: Player One, press A to join", lines.Last());
             Assert.IsType<LoginScreen>(game.Top());
         }
 
