@@ -1,6 +1,8 @@
 // Stand-in for the XNA Framework 3.1 sound (Microsoft.Xna.Framework.Audio). Nothing is heard:
-// playing a cue prints "cue: name". A cue is prepared until it is played, plays until the next
-// AudioEngine.Update(), then is stopped; Pause, Resume and Stop change its state as in XNA.
+// playing a cue prints "cue: name". A cue is prepared until it is played, then plays for five
+// seconds of game time, 300 AudioEngine.Update() calls (one a frame; calls while it is paused do
+// not count), then is stopped; Pause, Resume and Stop change its state as in XNA, and Stop ends it
+// at once.
 using System;
 using System.Collections.Generic;
 
@@ -15,15 +17,15 @@ namespace Microsoft.Xna.Framework.Audio
         public AudioEngine(string settingsFile) { }
 
         /// <summary>
-        /// Every cue that was playing has now finished.
+        /// One frame more of every cue that is playing; cues that have stopped are let go.
         /// </summary>
         public void Update()
         {
             lock (playing)
             {
                 foreach (Cue cue in playing)
-                    cue.Finish();
-                playing.Clear();
+                    cue.Advance();
+                playing.RemoveAll(cue => cue.IsStopped);
             }
         }
     }
@@ -48,9 +50,15 @@ namespace Microsoft.Xna.Framework.Audio
     {
         private enum State { Prepared, Playing, Paused, Stopped }
 
+        /// <summary>
+        /// Five seconds of game time, in AudioEngine.Update() calls.
+        /// </summary>
+        private const int Length = 300;
+
         private readonly string name;
         private readonly AudioEngine engine;
         private State state = State.Prepared;
+        private int played;
 
         internal Cue(string name, AudioEngine engine)
         {
@@ -68,7 +76,9 @@ namespace Microsoft.Xna.Framework.Audio
             if (state != State.Prepared)
                 throw new InvalidOperationException("Cue " + name + " has already been played.");
             Console.Out.WriteLine("cue: " + name);
-            Start();
+            state = State.Playing;
+            lock (engine.playing)
+                engine.playing.Add(this);
         }
 
         public void Pause()
@@ -80,7 +90,7 @@ namespace Microsoft.Xna.Framework.Audio
         public void Resume()
         {
             if (state == State.Paused)
-                Start();
+                state = State.Playing;
         }
 
         public void Stop(AudioStopOptions options)
@@ -89,17 +99,10 @@ namespace Microsoft.Xna.Framework.Audio
                 state = State.Stopped;
         }
 
-        internal void Finish()
+        internal void Advance()
         {
-            if (state == State.Playing)
+            if (state == State.Playing && ++played == Length)
                 state = State.Stopped;
-        }
-
-        private void Start()
-        {
-            state = State.Playing;
-            lock (engine.playing)
-                engine.playing.Add(this);
         }
     }
 }

@@ -147,10 +147,10 @@ namespace AvaBash.Tests
             int shownContinue = Array.FindIndex(lines, l => l.StartsWith("frame ") && l.Contains(GameRun.PressToContinue));
             Assert.InRange(fanfare, 0, applause - 1);
             Assert.InRange(shownContinue, applause + 1, lines.Length);
-            // The winning frame is the last screen printed before the cues; the fanfare plays on the
-            // next frame, the applause on the one after, and the message shows on the 300th frame
-            // (five seconds) of applause.
-            Assert.Equal(301, GameRun.FrameOf(lines[shownContinue]) - GameRun.FrameOf(lines.Take(applause).Last(l => l.StartsWith("frame "))));
+            // The winning frame is the last screen printed before the fanfare, which plays for 300
+            // frames (five seconds) from the next frame; the applause follows, and the message shows
+            // on its 300th frame.
+            Assert.Equal(600, GameRun.FrameOf(lines[shownContinue]) - GameRun.FrameOf(lines.Take(fanfare).Last(l => l.StartsWith("frame "))));
 
             PlayerScore winner = game.Screens().PlayerScores.Single(s => s.CurrentPlace == 1);
             Assert.Equal("Player One", winner.Player);

@@ -24,7 +24,7 @@ namespace AvaBash.Tests
                 string side = i % 2 == 0 ? ":LeftThumbstickRight" : ":LeftThumbstickLeft";
                 input.AppendLine(string.Join(" ", pads.Concat(i < 60 ? stopEarly : new int[0]).Select(p => p + side)));
             }
-            input.Append("400\n");
+            input.Append("700\n");
             return input.ToString();
         }
 

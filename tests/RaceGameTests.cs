@@ -17,9 +17,10 @@ namespace AvaBash.Tests
         const string GoldRush = "DPadDown\n\nDPadDown\n\nDPadDown\n\nA\n\nA\n";
 
         // From the login screen: wait for it, join (pad 1), start, wait for the round, continue
-        // past the scoring explanation, wait for the countdown.
+        // past the scoring explanation, wait for the countdown (its cue plays for 300 frames).
         const string Join = "60\nA\n\n";
-        const string StartToPlay = "Start\n200\nA\n300\n";
+        const string StartRound = "Start\n200\nA\n";
+        const string StartToPlay = StartRound + "300\n";
 
         // A human needs 91 steps of 0.05 to raise the pedestal from its start to the top.
         const int StepsToWin = 91;
@@ -33,6 +34,27 @@ namespace AvaBash.Tests
             AvaBashGame game = PlayRound(Waggle, play);
 
             AssertRoundRan("waggle", Frames(Waggle + Join + StartToPlay + play));
+            AssertHumanWon(game);
+        }
+
+        [Fact]
+        public void WagglingFromTheFirstFrameOfTheCountdownCountsOnlyOnceItIsOver()
+        {
+            // The countdown's cue plays for 300 frames from the first frame after the scoring
+            // explanation; all through it, GO! included, the pedestal stays down.
+            string countdown = Repeat("LeftThumbstickRight\nLeftThumbstickLeft\n", 150);
+
+            AvaBashGame game = GameRun.Play(Waggle + Join + StartRound + countdown);
+
+            Assert.Contains(GameRun.ScreenLines(), l => l.StartsWith("GO!"));
+            Assert.Equal(StartHeight, game.Screens().Pedestal1.Position.Y, 3);
+
+            // Waggling on, the player wins with the 91st crossing after the countdown.
+            string play = countdown + Repeat("LeftThumbstickRight\nLeftThumbstickLeft\n", StepsToWin / 2) + "LeftThumbstickRight\n";
+
+            game = GameRun.Play(Waggle + Join + StartRound + play + "700\nA\n200\n");
+
+            AssertRoundRan("waggle", Frames(Waggle + Join + StartRound + play));
             AssertHumanWon(game);
         }
 
@@ -62,8 +84,9 @@ namespace AvaBash.Tests
         [Fact]
         public void ABonusGameRunsThePedestalRaceAndTheComputerWinsWhenTheHumanDoesNotPlay()
         {
-            // The slowest computer player needs about 17 s; five more pass before the prompt.
-            AvaBashGame game = GameRun.Play(GoldRush + Join + StartToPlay + "1400\nA\n200\n");
+            // The slowest computer player needs about 17 s; the fanfare and applause take ten more
+            // before the prompt.
+            AvaBashGame game = GameRun.Play(GoldRush + Join + StartToPlay + "1700\nA\n200\n");
 
             AssertRoundRan("aButton", -1);
             PlayerScoreTable scores = game.Screens().PlayerScores;
@@ -156,7 +179,7 @@ namespace AvaBash.Tests
         [Fact]
         public void EachRoundExplainsItsScoringAgain()
         {
-            string round = Join + StartToPlay + Repeat("LeftThumbstickRight\nLeftThumbstickLeft\n", 46) + "400\nA\n200\n";
+            string round = Join + StartToPlay + Repeat("LeftThumbstickRight\nLeftThumbstickLeft\n", 46) + "700\nA\n200\n";
 
             AvaBashGame game = GameRun.Play(Waggle + round + Waggle + Join + "Start\n200\n");
 
@@ -171,13 +194,14 @@ namespace AvaBash.Tests
         static AvaBashGame PlayRound(string game, string play, string after = "", string join = Join,
                                      string gamers = null, bool bought = false)
         {
-            return GameRun.Play(game + join + StartToPlay + play + after + "400\nA\n200\n", gamers, bought);
+            return GameRun.Play(game + join + StartToPlay + play + after + "700\nA\n200\n", gamers, bought);
         }
 
         /// <summary>
         /// Checks that the round ran in order: joined, the scoring explanation with the game's
-        /// background, the countdown, the fanfare and applause, the prompt to continue (five
-        /// seconds after the win, when winFrame is known) and the main menu after A.
+        /// background, the countdown, the fanfare and applause, the prompt to continue (ten
+        /// seconds after the win, five of fanfare and five of applause, when winFrame is known) and
+        /// the main menu after A.
         /// </summary>
         static void AssertRoundRan(string background, int winFrame)
         {
@@ -194,7 +218,7 @@ namespace AvaBash.Tests
             {
                 string promptLine = GameRun.Output.Split('\n').First(l => l.StartsWith("frame ") && l.Contains(GameRun.PressToContinue));
                 int promptFrame = GameRun.FrameOf(promptLine);
-                Assert.InRange(promptFrame - winFrame, 300, 305);
+                Assert.InRange(promptFrame - winFrame, 600, 605);
             }
         }
 
