@@ -364,8 +364,7 @@ namespace AvaBash
                                 {
                                     if (IsTakingPart(gamer.Gamertag))
                                     {
-                                        AvatarDude player = gamer.Tag as AvatarDude;
-                                        playerScores.Add(new PlayerScore(player.GamerTag, PlayerScore.PlayerTypes.Player, GetPedestalPosition(thisPlayerCount).Y));
+                                        playerScores.Add(new PlayerScore(gamer.Gamertag, PlayerScore.PlayerTypes.Player, GetPedestalPosition(thisPlayerCount).Y));
                                     }
                                 }
                             }
@@ -472,7 +471,7 @@ namespace AvaBash
                     {
                         if (tag == gamer.Gamertag)
                         {
-                            if (IsTakingPart(gamer.Gamertag))
+                            if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                             {
                                 AvatarDude player = gamer.Tag as AvatarDude;
 
@@ -787,7 +786,7 @@ namespace AvaBash
 
         /// <summary>
         /// Leaving for the menu is allowed only after the applause wait. Any controller can do this
-        /// here, and the per-player handler also checks for it.
+        /// here, and the rest of the input is then skipped, so the menu is loaded once.
         /// </summary>
         public override void HandleInput(InputState input, GameTime gameTime)
         {
@@ -800,6 +799,7 @@ namespace AvaBash
                 if (input.IsNewButtonPress(GOTONEXTBUTTON, null, out playerIndex))
                 {
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(), new MenuScreen());
+                    return;
                 }
             }
 
@@ -1027,7 +1027,7 @@ namespace AvaBash
 
             foreach (SignedInGamer gamer in Gamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude player = gamer.Tag as AvatarDude;
                     player.Draw(gameTime, true);

@@ -425,8 +425,7 @@ namespace AvaBash
                                 {
                                     if (IsTakingPart(signedInGamer.Gamertag))
                                     {
-                                        AvatarDude player = signedInGamer.Tag as AvatarDude;
-                                        playerScores.Add(new PlayerScore(player.GamerTag, 
+                                        playerScores.Add(new PlayerScore(signedInGamer.Gamertag, 
                                             PlayerScore.PlayerTypes.Player, GetPedestalPosition(index).Y));
                                     }
                                 }
@@ -527,7 +526,7 @@ namespace AvaBash
                     {
                         if (gamertag == signedInGamer.Gamertag)
                         {
-                            if (IsTakingPart(signedInGamer.Gamertag))
+                            if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                             {
                                 AvatarDude player = signedInGamer.Tag as AvatarDude;
                            
@@ -742,7 +741,7 @@ namespace AvaBash
             // prompt open.
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude player = signedInGamer.Tag as AvatarDude;
 
@@ -768,7 +767,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude player = signedInGamer.Tag as AvatarDude;
                     player.AnswerLockedIn = value;
@@ -785,7 +784,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude player = signedInGamer.Tag as AvatarDude;
 
@@ -806,7 +805,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude player = signedInGamer.Tag as AvatarDude;
                     player.Status = Statuses.None;
@@ -1047,6 +1046,7 @@ namespace AvaBash
                 {
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(),
                                            new MenuScreen());
+                    return;
                 }
             }
 
@@ -1201,7 +1201,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude player = signedInGamer.Tag as AvatarDude;
 
@@ -1321,7 +1321,7 @@ namespace AvaBash
             
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
 
                     AvatarDude player = signedInGamer.Tag as AvatarDude;

@@ -394,11 +394,10 @@ namespace AvaBash
                                 {
                                     if (IsTakingPart(signedInGamer.Gamertag))
                                     {
-                                        AvatarDude dude = signedInGamer.Tag as AvatarDude;
                                         // The score is the pedestal height, so the order of
                                         // gamerTags must match the order pedestals are given out
                                         // in below.
-                                        playerScores.Add(new PlayerScore(dude.GamerTag, PlayerScore.PlayerTypes.Player, GetPedestalPosition(currentPlayer).Y));
+                                        playerScores.Add(new PlayerScore(signedInGamer.Gamertag, PlayerScore.PlayerTypes.Player, GetPedestalPosition(currentPlayer).Y));
                                     }
                                 }
                             }
@@ -489,7 +488,7 @@ namespace AvaBash
                     {
                         if (tag == signedInGamer.Gamertag)
                         {
-                            if (IsTakingPart(signedInGamer.Gamertag))
+                            if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                             {
                                 AvatarDude thisOne = signedInGamer.Tag as AvatarDude;
 
@@ -690,7 +689,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude player = gamer.Tag as AvatarDude;
                     if (!player.AnswerLockedIn)
@@ -713,7 +712,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude player = gamer.Tag as AvatarDude;
                     player.AnswerLockedIn = value;
@@ -729,7 +728,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude player = gamer.Tag as AvatarDude;
                     if (player.GamerTag == gamerTag)
@@ -753,7 +752,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude player = gamer.Tag as AvatarDude;
                     player.Status = Statuses.None;
@@ -995,6 +994,7 @@ namespace AvaBash
                 if (input.IsNewButtonPress(Buttons.A, null, out index))
                 {
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(), new MenuScreen());
+                    return;
                 }
             }
 
@@ -1222,7 +1222,7 @@ namespace AvaBash
 
             foreach (SignedInGamer signedInGamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(signedInGamer.Gamertag))
+                if (IsTakingPart(signedInGamer.Gamertag) && signedInGamer.Tag != null)
                 {
                     AvatarDude dude = signedInGamer.Tag as AvatarDude;
                     dude.Draw(gameTime, true);

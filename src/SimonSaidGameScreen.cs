@@ -331,9 +331,8 @@ namespace AvaBash
                             {
                                 if (tag == player.Gamertag && IsTakingPart(player.Gamertag))
                                 {
-                                    AvatarDude dude = player.Tag as AvatarDude;
                                     this.playerScores.Add(
-                                        new PlayerScore(dude.GamerTag, PlayerScore.PlayerTypes.Player,
+                                        new PlayerScore(player.Gamertag, PlayerScore.PlayerTypes.Player,
                                         GetPedestalPosition(count).Y));
                                 }
                             }
@@ -421,7 +420,7 @@ namespace AvaBash
                 {
                     foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
                     {
-                        if (tag == gamer.Gamertag && IsTakingPart(gamer.Gamertag))
+                        if (tag == gamer.Gamertag && IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                         {
                             AvatarDude player = gamer.Tag as AvatarDude;
                             if (!positionsSet)
@@ -619,7 +618,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude dude = gamer.Tag as AvatarDude;
                     if (!dude.AnswerLockedIn)
@@ -642,7 +641,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
  
                     AvatarDude dude = gamer.Tag as AvatarDude;
@@ -655,7 +654,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude dude = gamer.Tag as AvatarDude;
                     if (dude.GamerTag == gamerTag)
@@ -671,7 +670,7 @@ namespace AvaBash
         {
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
  
                     AvatarDude dude = gamer.Tag as AvatarDude;
@@ -916,6 +915,7 @@ namespace AvaBash
                 {
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(),
                                                            new MenuScreen());
+                    return;
                 }
             }
             if (input.IsPauseGame(null))
@@ -1063,7 +1063,7 @@ namespace AvaBash
             //First player gets score
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
                     AvatarDude dude = gamer.Tag as AvatarDude;
                     if (dude.GamerTag == gamerTag)
@@ -1190,7 +1190,7 @@ namespace AvaBash
             AvatarDude dude;
             foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
             {
-                if (IsTakingPart(gamer.Gamertag))
+                if (IsTakingPart(gamer.Gamertag) && gamer.Tag != null)
                 {
  
                     dude = gamer.Tag as AvatarDude;

@@ -25,9 +25,10 @@ namespace AvaBash.Tests
             AvaBashGame game = PlayRound("Quick Fingers", true, (shown, printed) => Type(shown));
 
             AssertWonAndBackOnTheMenu(game, "quickFingers");
-            // The first right answer closes the prompt, so the computer players never climbed.
+            // The first right answer closes the prompt, so the computer players never climbed and
+            // share second place.
             Assert.All(game.Screens().PlayerScores.Where(s => s.PlayerType == PlayerScore.PlayerTypes.AI),
-                       s => Assert.Equal(StartY, s.Score));
+                       s => Assert.Equal((StartY, 2), (s.Score, s.CurrentPlace)));
         }
 
         [Fact]
@@ -47,7 +48,47 @@ namespace AvaBash.Tests
 
             AssertWonAndBackOnTheMenu(game, "simonSaid");
             Assert.All(game.Screens().PlayerScores.Where(s => s.PlayerType == PlayerScore.PlayerTypes.AI),
-                       s => Assert.Equal(StartY, s.Score));
+                       s => Assert.Equal((StartY, 2), (s.Score, s.CurrentPlace)));
+        }
+
+        [Fact]
+        public void PlayersLevelAtTheEndOfRelaxedSharePlaces()
+        {
+            // Ann and Cat press a wrong first button on every prompt, so they stay level at the start.
+            AvaBashGame game = PlayRound("Relaxed", true,
+                (shown, printed) => Type(shown).Select((l, i) => i > 0 ? l : l + (l == "A" ? " 2:B 3:B" : " 2:A 3:A")),
+                "Player One,Ann,Cat", "A 2:A 3:A");
+
+            PlayerScoreTable scores = game.Screens().PlayerScores;
+            Assert.Equal(StartY, scores.Single(s => s.Player == "Ann").Score);
+            Assert.Equal(StartY, scores.Single(s => s.Player == "Cat").Score);
+            Assert.All(scores, s => Assert.Equal(1 + scores.Where(o => o.Score > s.Score).Select(o => o.Score).Distinct().Count(), s.CurrentPlace));
+            Assert.Equal(1, scores.Single(s => s.Player == "Player One").CurrentPlace);
+        }
+
+        /// <summary>
+        /// From the start of play pad 1's gamer has no avatar, as after signing out and in again:
+        /// the game passes them over, the computer players finish the round and pad 1's pedestal
+        /// still gets its place.
+        /// </summary>
+        [Theory]
+        [InlineData("Waggle")]
+        [InlineData("Quick Fingers")]
+        [InlineData("Relaxed")]
+        [InlineData("Simon Said")]
+        public void APlayerWhoseAvatarIsGoneIsPassedOverAndTheRoundEnds(string entry)
+        {
+            AvaBashGame game = PlayRound(entry, true, (shown, printed) =>
+            {
+                SignedInGamer.SignedInGamers[PlayerIndex.One].Tag = null;
+                return new string[0];
+            });
+
+            PlayerScore human = game.Screens().PlayerScores.Single(s => s.Player == "Player One");
+            Assert.Equal(StartY, human.Score);
+            Assert.True(human.CurrentPlace > 1);
+            Assert.Contains(GameRun.ScreenLines(), l => l.Contains(GameRun.PressToContinue));
+            Assert.IsType<MenuScreen>(game.Top());
         }
 
         /// <summary>
@@ -169,14 +210,15 @@ namespace AvaBash.Tests
         delegate IEnumerable<string> Answer(string[] shown, string printed);
 
         /// <summary>
-        /// Plays the game behind a Play menu entry as Program runs it, with Player One on pad 1:
-        /// opens the Play menu, picks the entry, joins, starts, continues past the scoring
+        /// Plays the game behind a Play menu entry as Program runs it, with Player One on pad 1 (and
+        /// any other signedInGamers, who join on the join line's pads): opens the Play menu, picks
+        /// the entry, joins, starts, continues past the scoring
         /// explanation, answers the prompts with answer, presses A on "Press # to Continue" and
         /// ends once the main menu is back (or after a long time, so that a hang fails).
         /// </summary>
-        static AvaBashGame PlayRound(string entry, bool bought, Answer answer)
+        static AvaBashGame PlayRound(string entry, bool bought, Answer answer, string signedInGamers = null, string join = "A")
         {
-            return GameRun.Play((game, printed) => new Player(printed, entry, answer), null, bought);
+            return GameRun.Play((game, printed) => new Player(printed, entry, answer, join), signedInGamers, bought);
         }
 
         /// <summary>
@@ -218,6 +260,7 @@ namespace AvaBash.Tests
             readonly StringBuilder printed;
             readonly string entry;
             readonly Answer answer;
+            readonly string join;
             readonly Queue<string> typing = new Queue<string>();
             int read;
             int frames;
@@ -229,11 +272,12 @@ namespace AvaBash.Tests
             bool played;
             bool ended;
 
-            public Player(StringBuilder printed, string entry, Answer answer)
+            public Player(StringBuilder printed, string entry, Answer answer, string join)
             {
                 this.printed = printed;
                 this.entry = entry;
                 this.answer = answer;
+                this.join = join;
             }
 
             public override string ReadLine()
@@ -308,7 +352,7 @@ namespace AvaBash.Tests
                 }
                 if (screen.Contains("Pad 1: Player One, press A to join"))
                 {
-                    return new[] { "A", "" };
+                    return new[] { join, "" };
                 }
                 if (screen.Contains("Pad 1: Player One has joined") && !screen.Contains("Loading"))
                 {
