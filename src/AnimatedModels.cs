@@ -143,9 +143,9 @@ namespace AvaBash
         private ModelEntity NewModelEntity()
         {
             ModelEntity me = new ModelEntity();
-            // Next excludes its upper bound, so scale runs from 0 to 0.04 and fall speed from 2.5
-            // to 4.99 units per second.
-            me.Scale = random.Next(0, 5) / 100f;
+            // Next excludes its upper bound, so scale runs from 0.01 to 0.04 and fall speed from
+            // 2.5 to 4.99 units per second.
+            me.Scale = random.Next(1, 5) / 100f;
             me.MyGravity = random.Next(250, 500) / 100f;
 
             //Start at the top of the clouds

@@ -228,9 +228,9 @@ namespace AvaBash
                         found = true;
                         if (ReceivedScores[i].Score > AggregatedScores[j].Score)
                         {
-                            // Only the score is copied, while the existing entry keeps its own
-                            // Message, ScoreType and When.
-                            AggregatedScores[j].Score = ReceivedScores[i].Score;
+                            // The whole entry is replaced, as in AddScore, so the entry that
+                            // LocalScores shares keeps its own score.
+                            AggregatedScores[j] = ReceivedScores[i];
                         }
                     }
                 }

@@ -221,6 +221,9 @@ namespace AvaBash
         // the game time at which the background loading started.
         Microsoft.Xna.Framework.GameTime loadStartTime;
 
+        // how long in total the background thread has been working.
+        TimeSpan loadTime;
+
         // Store the graphics device that we will want to draw on,
         // the network session that we want to draw (if any), and the
         // screen manager that will provide the message box services.
@@ -294,9 +297,10 @@ namespace AvaBash
 
             // determine how long in total the background thread has been working
             TimeSpan elapsedTime = TimeSpan.FromTicks((elapsedTicks * TimeSpan.TicksPerSecond) / System.Diagnostics.Stopwatch.Frequency);
+            loadTime += elapsedTime;
 
             // return a new game time data item
-            return new Microsoft.Xna.Framework.GameTime(loadStartTime.TotalRealTime + elapsedTime, elapsedTime, loadStartTime.TotalGameTime + elapsedTime, elapsedTime);
+            return new Microsoft.Xna.Framework.GameTime(loadStartTime.TotalRealTime + loadTime, elapsedTime, loadStartTime.TotalGameTime + loadTime, elapsedTime);
         }
 
         /// <summary>

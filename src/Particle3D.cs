@@ -56,8 +56,8 @@ namespace AvaBash
                     // add velocity
                     Models[i].Position += (Models[i].Velocity * Models[i].Speed * delta);
 
-                    // increasing alpha
-                    Models[i].Alpha++;
+                    // increasing alpha, up to fully opaque
+                    Models[i].Alpha = (byte)Math.Min(Models[i].Alpha + 1, 255);
                 }
             }
 
@@ -85,8 +85,8 @@ namespace AvaBash
                 // random rotation
                 m.Rotation = (float)random.NextDouble();
 
-                // size the object and then shrink down by random factor
-                m.Scale = random.Next(1, 2) / 45f;
+                // size the object and then shrink down by random factor, 1 or 2
+                m.Scale = random.Next(1, 3) / 45f;
 
                 // assign new vector
                 m.Velocity = RandomVector3();

@@ -196,11 +196,10 @@ namespace AvaBash
 
             // button support
             float scale = 0.5f;
-            // The X position leaves room for the icon plus the width of the Accept text, while the
-            // label drawn is Continue.
+            // The X position leaves room for the icon plus the width of the Continue label.
             buttonVector = new Vector2(ScreenManager.OrigTileSafeArea.X +
                 ScreenManager.OrigTileSafeArea.Width -
-               (ScreenManager.SmallA.Width * scale + ScreenManager.Font.MeasureString(Resources.Accept).X + 25),
+               (ScreenManager.SmallA.Width * scale + ScreenManager.Font.MeasureString(Resources.Continue).X + 25),
                 ScreenManager.OrigTileSafeArea.Y + ScreenManager.OrigTileSafeArea.Height -
                 ScreenManager.SmallA.Height * scale - ScreenManager.SmallB.Height * scale - 25);
             ButtonHelper.Draw(ScreenManager.SmallA, Resources.Continue, spriteBatch, ButtonHelper.TextAlignment.Middle,
