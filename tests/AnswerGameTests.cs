@@ -54,7 +54,8 @@ namespace AvaBash.Tests
         [Fact]
         public void PlayersLevelAtTheEndOfRelaxedSharePlaces()
         {
-            // Ann and Cat press a wrong first button on every prompt, so they stay level at the start.
+            // Ann and Cat press a wrong first button on every prompt, so they stay level at the
+            // start.
             AvaBashGame game = PlayRound("Relaxed", true,
                 (shown, printed) => Type(shown).Select((l, i) => i > 0 ? l : l + (l == "A" ? " 2:B 3:B" : " 2:A 3:A")),
                 "Player One,Ann,Cat", "A 2:A 3:A");
@@ -212,9 +213,9 @@ namespace AvaBash.Tests
         /// <summary>
         /// Plays the game behind a Play menu entry as Program runs it, with Player One on pad 1 (and
         /// any other signedInGamers, who join on the join line's pads): opens the Play menu, picks
-        /// the entry, joins, starts, continues past the scoring
-        /// explanation, answers the prompts with answer, presses A on "Press # to Continue" and
-        /// ends once the main menu is back (or after a long time, so that a hang fails).
+        /// the entry, joins, starts, continues past the scoring explanation, answers the prompts
+        /// with answer, presses A on "Press # to Continue" and ends once the main menu is back (or
+        /// after a long time, so that a hang fails).
         /// </summary>
         static AvaBashGame PlayRound(string entry, bool bought, Answer answer, string signedInGamers = null, string join = "A")
         {
