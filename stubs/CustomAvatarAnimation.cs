@@ -1,13 +1,13 @@
-// Replacement for the custom avatar animation code that the game names (namespaces
-// AvatarCustomAnimation and CustomAvatarAnimation), which cannot be had: animation data of
-// keyframes, and a player that plays them.
+// Replacement for the custom avatar animation code that the game names (namespace
+// CustomAvatarAnimation), which cannot be had: animation data of keyframes, and a player that
+// plays them.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 
-namespace AvatarCustomAnimation
+namespace CustomAvatarAnimation
 {
     /// <summary>
     /// One bone's transform from a given time on.
@@ -28,11 +28,6 @@ namespace AvatarCustomAnimation
         public TimeSpan Length;
         public List<Keyframe> Keyframes = new List<Keyframe>();
     }
-}
-
-namespace CustomAvatarAnimation
-{
-    using AvatarCustomAnimation;
 
     /// <summary>
     /// Plays keyframes in time order: each bone holds the transform of its latest keyframe at or
