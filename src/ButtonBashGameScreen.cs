@@ -1296,17 +1296,17 @@ namespace AvaBash
         /// </summary>
         private void DrawText(String text, Vector2 position, ref SpriteBatch spriteBatch, ref SpriteFont font)
         {
-            string[] nums = new string[text.Length];
+            string[] letters = new string[text.Length];
             for (int i = 0; i < text.Length; i++)
             {
-                nums[i] = text.Substring(i, 1);
+                letters[i] = text.Substring(i, 1);
             }
 
             Vector2 messageBoxPosition = position;
             messageBoxPosition.X += (font.MeasureString(text).X - ScreenManager.MessageBox.Width) / 2;
             spriteBatch.Draw(ScreenManager.MessageBox, messageBoxPosition - new Vector2(0,ScreenManager.MessageBox.Height *0.2f), Color.White);
 
-            foreach (String n in nums)
+            foreach (String n in letters)
             {
                 switch (n)
                 {

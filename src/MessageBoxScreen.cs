@@ -173,12 +173,12 @@ namespace AvaBash
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewPortSaveArea = new Vector2(viewport.Width, viewport.Height);
+            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             // Center the message text in the viewport.
             Vector2 textSize = font.MeasureString(message);
             // The text is centred on the full viewport, not the title-safe area.
-            Vector2 textPosition = (viewPortSaveArea - textSize) / 2;
+            Vector2 textPosition = (viewportSize - textSize) / 2;
 
             // The background includes a border somewhat larger than the text itself.
             Rectangle backgroundRectangle = new Rectangle((int)textPosition.X - 32,

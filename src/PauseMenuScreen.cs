@@ -311,8 +311,8 @@ namespace AvaBash
             }
             else
             {
-                MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(Resources.CannotSendMessage, MessageBoxScreen.MsgBoxButtons.Ok);
-                ScreenManager.AddScreen(confirmQuitMessageBox, e.PlayerIndex);
+                MessageBoxScreen messageBox = new MessageBoxScreen(Resources.CannotSendMessage, MessageBoxScreen.MsgBoxButtons.Ok);
+                ScreenManager.AddScreen(messageBox, e.PlayerIndex);
             }
         }
         #endregion

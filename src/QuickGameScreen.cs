@@ -1087,9 +1087,9 @@ namespace AvaBash
             }
                 
             // A null Tag means the gamer has no avatar on this screen, so the input is ignored.
-            AvatarDude Player = gamer.Tag as AvatarDude;
+            AvatarDude dude = gamer.Tag as AvatarDude;
 
-            if (Player == null)
+            if (dude == null)
             {
                 return false;
             }
@@ -1135,36 +1135,36 @@ namespace AvaBash
             if ((attempt)&&(suspense.IsStopped))
             {
                 // have they clicked one of the buttons?
-                if (!Player.AnswerLockedIn)
+                if (!dude.AnswerLockedIn)
                 {
                     if (input.IsNewButtonPress(Buttons.A, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.A);
+                        ProcessButtonPress(dude, Buttons.A);
                     }
 
                     if (input.IsNewButtonPress(Buttons.B, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.B);
+                        ProcessButtonPress(dude, Buttons.B);
                     }
 
                     if (input.IsNewButtonPress(Buttons.X, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.X);
+                        ProcessButtonPress(dude, Buttons.X);
                     }
 
                     if (input.IsNewButtonPress(Buttons.Y, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.Y);
+                        ProcessButtonPress(dude, Buttons.Y);
                     }
 
                     if (input.IsNewButtonPress(Buttons.RightShoulder, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.RightShoulder);
+                        ProcessButtonPress(dude, Buttons.RightShoulder);
                     }
 
                     if (input.IsNewButtonPress(Buttons.LeftShoulder, playerIndex, out player))
                     {
-                        ProcessButtonPress(Player, Buttons.LeftShoulder);
+                        ProcessButtonPress(dude, Buttons.LeftShoulder);
                     }
                 }
             } 
@@ -1737,14 +1737,14 @@ namespace AvaBash
             try
             {
 
-                int[] score = new int[num.ToString().Length];
+                int[] digits = new int[num.ToString().Length];
 
                 for (int j = 0; j < num.ToString().Length; j++)
                 {
-                    score[j] = int.Parse(num.ToString().Substring(j, 1));
-                    Matrix[] transforms = new Matrix[ScreenManager.Numbers[score[j]].Bones.Count];
-                    ScreenManager.Numbers[score[j]].CopyAbsoluteBoneTransformsTo(transforms);
-                    DrawModel(transforms, ScreenManager.Numbers[score[j]], Vector3.Zero, position, 0.06f);
+                    digits[j] = int.Parse(num.ToString().Substring(j, 1));
+                    Matrix[] transforms = new Matrix[ScreenManager.Numbers[digits[j]].Bones.Count];
+                    ScreenManager.Numbers[digits[j]].CopyAbsoluteBoneTransformsTo(transforms);
+                    DrawModel(transforms, ScreenManager.Numbers[digits[j]], Vector3.Zero, position, 0.06f);
 
                     position.X += 5f;
                 }

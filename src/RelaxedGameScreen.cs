@@ -479,7 +479,7 @@ namespace AvaBash
 
                 tickerTape.Update(gameTime);
 
-                int i2 = 0;
+                int playerCount = 0;
 
                 #region Reset Player Positions
                 foreach (string tag in gamerTags)
@@ -498,9 +498,9 @@ namespace AvaBash
                                 if (!positionsSet)
                                 {
                                     thisOne.CurrentType = AnimationType.Idle1;
-                                    thisOne.Position = GetPedestal(i2);
+                                    thisOne.Position = GetPedestal(playerCount);
                                     thisOne.UpdateAvatarMovement(gameTime, new Vector2(0.0f, -0.51f));
-                                    if (i2 >=3)
+                                    if (playerCount >=3)
                                     {
                                         positionsSet = true;
                                     }
@@ -516,7 +516,7 @@ namespace AvaBash
                                         // finalY.
                                         float spaceToMove = (((Math.Abs(startY) + Math.Abs(finalY)) / GOES));
 
-                                        if (MovePedestal(i2, spaceToMove))
+                                        if (MovePedestal(playerCount, spaceToMove))
                                         {
                                             thisOne.Position.Y += spaceToMove;
                                         }
@@ -579,19 +579,19 @@ namespace AvaBash
                             }
                         }
                     }
-                    // i2 goes up once per tag, not once per signed-in gamer, so the AI players
-                    // take the pedestal indices after all human slots.
-                    i2++;
+                    // playerCount goes up once per tag, not once per signed-in gamer, so the AI
+                    // players take the pedestal indices after all human slots.
+                    playerCount++;
                 }
                 #endregion
 
-                UpdateAI(gameTime, i2);
+                UpdateAI(gameTime, playerCount);
 
                 // After the AI pass, the positions are treated as set. This also covers the case
                 // where there are fewer than four players in total.
-                if (i2 < 3)
+                if (playerCount < 3)
                 {
-                    i2 = 3;
+                    playerCount = 3;
                     positionsSet = true;
                 }
 

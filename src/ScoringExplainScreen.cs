@@ -20,7 +20,7 @@ namespace AvaBash
         SpriteFont gameFont;
 
         /// <summary>
-        /// This is recomputed on every Draw from the original tile-safe area.
+        /// This is recomputed on every Draw from the original title-safe area.
         /// </summary>
         Vector2 buttonVector;
 
@@ -197,10 +197,10 @@ namespace AvaBash
             // button support
             float scale = 0.5f;
             // The X position leaves room for the icon plus the width of the Continue label.
-            buttonVector = new Vector2(ScreenManager.OrigTileSafeArea.X +
-                ScreenManager.OrigTileSafeArea.Width -
+            buttonVector = new Vector2(ScreenManager.OrigTitleSafeArea.X +
+                ScreenManager.OrigTitleSafeArea.Width -
                (ScreenManager.SmallA.Width * scale + ScreenManager.Font.MeasureString(Resources.Continue).X + 25),
-                ScreenManager.OrigTileSafeArea.Y + ScreenManager.OrigTileSafeArea.Height -
+                ScreenManager.OrigTitleSafeArea.Y + ScreenManager.OrigTitleSafeArea.Height -
                 ScreenManager.SmallA.Height * scale - ScreenManager.SmallB.Height * scale - 25);
             ButtonHelper.Draw(ScreenManager.SmallA, Resources.Continue, spriteBatch, ButtonHelper.TextAlignment.Middle,
                 ButtonHelper.TextPosition.Right, buttonVector, ScreenManager.Font, Color.White, scale);

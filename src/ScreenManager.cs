@@ -86,7 +86,7 @@ namespace AvaBash
 
         public Viewport ViewPort;
         public Rectangle ViewPortRect;
-        public Rectangle OrigTileSafeArea;
+        public Rectangle OrigTitleSafeArea;
 
         public SoundBank SoundBank;
         public SoundTypes CurrentSoundType = SoundTypes.Type1;
@@ -148,7 +148,7 @@ namespace AvaBash
             SpriteBatch = new SpriteBatch(GraphicsDevice);
             ViewPort = GraphicsDevice.Viewport;
             ViewPortRect = new Rectangle(0, 0, ViewPort.Width, ViewPort.Height);
-            OrigTileSafeArea = ViewPort.TitleSafeArea;
+            OrigTitleSafeArea = ViewPort.TitleSafeArea;
 
             Font = content.Load<SpriteFont>(@"Assets\fonts\calibri24");
             Font70 = content.Load<SpriteFont>(@"Assets\fonts\calibri70");

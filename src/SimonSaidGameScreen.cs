@@ -1238,9 +1238,9 @@ namespace AvaBash
                 {
                     Texture2D buttonTexture = this.ScreenManager.SmallA;
                     float move = 0;
-                    foreach (Buttons but in currentButtons)
+                    foreach (Buttons button in currentButtons)
                     {
-                        switch (but)
+                        switch (button)
                         {
                             case Buttons.A:
                                 buttonTexture = this.ScreenManager.SmallA;
@@ -1594,13 +1594,13 @@ namespace AvaBash
         {
             try
             {
-                int[] scores = new int[num.ToString().Length];
+                int[] digits = new int[num.ToString().Length];
                 for (int i = 0; i < num.ToString().Length; i++)
                 {
-                    scores[i] = int.Parse(num.ToString().Substring(i, 1));
-                    Matrix[] transforms = new Matrix[this.ScreenManager.Numbers[scores[i]].Bones.Count];
-                    this.ScreenManager.Numbers[scores[i]].CopyAbsoluteBoneTransformsTo(transforms);
-                    DrawModel(transforms, this.ScreenManager.Numbers[scores[i]], Vector3.Zero, position, 0.06f);
+                    digits[i] = int.Parse(num.ToString().Substring(i, 1));
+                    Matrix[] transforms = new Matrix[this.ScreenManager.Numbers[digits[i]].Bones.Count];
+                    this.ScreenManager.Numbers[digits[i]].CopyAbsoluteBoneTransformsTo(transforms);
+                    DrawModel(transforms, this.ScreenManager.Numbers[digits[i]], Vector3.Zero, position, 0.06f);
                     position.X += 5;
                 }
             }
