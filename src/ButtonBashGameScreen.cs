@@ -244,11 +244,11 @@ namespace AvaBash
                         // AI speed is a value from 0.080 to 0.099 multiplied by a value from 1.1
                         // to 2.1, which gives about 0.088 to 0.208. Waggle multiplies this again
                         // by 1.75, because one human waggle takes two stick crossings.
-                        player.Speed = ((float)random.Next(AISPEEDMIN, AISPEEDMAX) / 1000.0f) * (((float)random.NextDouble() + SPEEDFUDGEFACTOR)) * WAGGLEADJUST;
+                        player.Speed = (random.Next(AISPEEDMIN, AISPEEDMAX) / 1000.0f) * (((float)random.NextDouble() + SPEEDFUDGEFACTOR)) * WAGGLEADJUST;
                     }
                     else
                     {
-                        player.Speed = ((float)random.Next(AISPEEDMIN, AISPEEDMAX) / 1000.0f) * (((float)random.NextDouble() + SPEEDFUDGEFACTOR));
+                        player.Speed = (random.Next(AISPEEDMIN, AISPEEDMAX) / 1000.0f) * (((float)random.NextDouble() + SPEEDFUDGEFACTOR));
                     }
 
                     player.CustomAnimations[0] = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(ScreenManager.WalkAnimation.Name, ScreenManager.WalkAnimation.Length, ScreenManager.WalkAnimation.Keyframes);
@@ -480,7 +480,7 @@ namespace AvaBash
                                 // once slot 3 is reached, whether in this loop or in UpdateAI.
                                 if (!positionsSet)
                                 {
-                                    player.CurrentType = global::AvaBash.AnimationType.Idle1;
+                                    player.CurrentType = AnimationType.Idle1;
                                     player.Position = GetPedestal(currentPlayer);
                                     player.UpdateAvatarMovement(gameTime, new Vector2(0, -0.51f));
 
@@ -521,16 +521,16 @@ namespace AvaBash
                                         switch (random.Next(3))
                                         {
                                             case 0:
-                                                player.CurrentType = global::AvaBash.AnimationType.Commiserate1;
+                                                player.CurrentType = AnimationType.Commiserate1;
                                                 break;
                                             case 1:
-                                                player.CurrentType = global::AvaBash.AnimationType.Commiserate2;
+                                                player.CurrentType = AnimationType.Commiserate2;
                                                 break;
                                             case 2:
-                                                player.CurrentType = global::AvaBash.AnimationType.Commiserate3;
+                                                player.CurrentType = AnimationType.Commiserate3;
                                                 break;
                                             default:
-                                                player.CurrentType = global::AvaBash.AnimationType.Commiserate1;
+                                                player.CurrentType = AnimationType.Commiserate1;
                                                 break;
                                         }
                                     }
@@ -540,16 +540,16 @@ namespace AvaBash
                                         switch (random.Next(3))
                                         {
                                             case 0:
-                                                player.CurrentType = global::AvaBash.AnimationType.Celebrate1;
+                                                player.CurrentType = AnimationType.Celebrate1;
                                                 break;
                                             case 1:
-                                                player.CurrentType = global::AvaBash.AnimationType.Celebrate2;
+                                                player.CurrentType = AnimationType.Celebrate2;
                                                 break;
                                             case 2:
-                                                player.CurrentType = global::AvaBash.AnimationType.Celebrate3;
+                                                player.CurrentType = AnimationType.Celebrate3;
                                                 break;
                                             default:
-                                                player.CurrentType = global::AvaBash.AnimationType.Celebrate1;
+                                                player.CurrentType = AnimationType.Celebrate1;
                                                 break;
                                         }
                                     }
@@ -699,7 +699,7 @@ namespace AvaBash
 
                 if (!positionsSet)
                 {
-                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Idle1;
+                    aiPlayers[i].CurrentType = AnimationType.Idle1;
                     aiPlayers[i].Position = GetPedestal(currentPlayer);
                     aiPlayers[i].UpdateAvatarMovement(gameTime, new Vector2(0, -0.51f));
                     if (currentPlayer >= 3)
@@ -721,7 +721,7 @@ namespace AvaBash
                             aiPlayers[i].Position.Y += PEDESTALMOVE * aiPlayers[i].Speed;
                         }
                     }
-                    else if ((int)aiPlayers[i].CurrentType <= (int)AnimationType.Idle5 && placingDone)
+                    else if (aiPlayers[i].CurrentType <= AnimationType.Idle5 && placingDone)
                     {
                         if (GetPosition(aiPlayers[i].GamerTag) > 1)
                         {
@@ -730,16 +730,16 @@ namespace AvaBash
                             switch (random.Next(3))
                             {
                                 case 0:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Commiserate1;
+                                    aiPlayers[i].CurrentType = AnimationType.Commiserate1;
                                     break;
                                 case 1:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Commiserate2;
+                                    aiPlayers[i].CurrentType = AnimationType.Commiserate2;
                                     break;
                                 case 2:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Commiserate3;
+                                    aiPlayers[i].CurrentType = AnimationType.Commiserate3;
                                     break;
                                 default:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Commiserate1;
+                                    aiPlayers[i].CurrentType = AnimationType.Commiserate1;
                                     break;
                             }
                         }
@@ -749,16 +749,16 @@ namespace AvaBash
                             switch (random.Next(3))
                             {
                                 case 0:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Celebrate1;
+                                    aiPlayers[i].CurrentType = AnimationType.Celebrate1;
                                     break;
                                 case 1:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Celebrate2;
+                                    aiPlayers[i].CurrentType = AnimationType.Celebrate2;
                                     break;
                                 case 2:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Celebrate3;
+                                    aiPlayers[i].CurrentType = AnimationType.Celebrate3;
                                     break;
                                 default:
-                                    aiPlayers[i].CurrentType = global::AvaBash.AnimationType.Celebrate1;
+                                    aiPlayers[i].CurrentType = AnimationType.Celebrate1;
                                     break;
                             }
                         }

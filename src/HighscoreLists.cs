@@ -69,7 +69,7 @@ namespace AvaBash
                     else
                     {
                         // The cast truncates toward zero, so 2 out of 3 gives 66, not 67.
-                        percent = (int)(((float)numSucceeds / total) * 100);
+                        percent = (int)((numSucceeds / total) * 100);
                     }
                 }
             }

@@ -259,7 +259,7 @@ namespace AvaBash
             Vector2 position;
 
             position = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X,
-                                         (float)ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
+                                         ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
 
             MenuItem item = new MenuItem(position + new Vector2(50, 0));
             item.Text = "Resume";
@@ -270,14 +270,14 @@ namespace AvaBash
 
             // Each following item is placed 30% of the selected texture's height below the
             // previous one, so the spacing follows that texture's size.
-            item = new MenuItem(position + new Vector2(50, (ScreenManager.SelectedTex.Height * (float)0.30f) * 1));
+            item = new MenuItem(position + new Vector2(50, (ScreenManager.SelectedTex.Height * 0.30f) * 1));
             item.Text = "Tell A Friend";
             item.Description = "This game is brilliant! I must tell everyone I know about it.";
             item.OnSelect += x_OnSelect3;
             item.OnCancel += x_OnCancel;
             menu.AddMenuItem(item);
 
-            item = new MenuItem(position + new Vector2(50, (ScreenManager.SelectedTex.Height * (float)0.30f) * 2));
+            item = new MenuItem(position + new Vector2(50, (ScreenManager.SelectedTex.Height * 0.30f) * 2));
             item.Text = "Quit";
             item.Description = "I've had enough and want to quit the current game.";
             item.OnSelect += x_OnSelect2;

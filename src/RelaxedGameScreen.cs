@@ -920,7 +920,7 @@ namespace AvaBash
                                 aiPlayers[i].MoveThisUpdate = false;
                             }
                         }
-                        else if ((int)aiPlayers[i].CurrentType < (int)AnimationType.Commiserate1 && placingDone)
+                        else if (aiPlayers[i].CurrentType < AnimationType.Commiserate1 && placingDone)
                         {
                             if (GetPosition(aiPlayers[i].GamerTag) > 1)
                             {
