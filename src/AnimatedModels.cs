@@ -115,10 +115,9 @@ namespace AvaBash
             {
                 foreach (ModelEntity me in modelEntities)
                 {
-                    Model m = null;
                     // LoadContent must have run before IsRunning is set, or this slot is still
                     // null.
-                    m = tapeModels[me.CurrentIndex];
+                    Model m = tapeModels[me.CurrentIndex];
 
                     Matrix[] transforms = new Matrix[m.Bones.Count];
                     m.CopyAbsoluteBoneTransformsTo(transforms);

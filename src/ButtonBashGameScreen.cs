@@ -695,8 +695,6 @@ namespace AvaBash
 
             for (int i = 0; i < aiPlayers.Count; i++)  
             {
-                AvatarDude dude = aiPlayers[i];
-
                 if (!positionsSet)
                 {
                     aiPlayers[i].CurrentType = AnimationType.Idle1;
@@ -775,7 +773,6 @@ namespace AvaBash
 
                 aiPlayers[i].UpdateAvatarMovement(gameTime, new Vector2(0, 0));
                 aiPlayers[i].Update(gameTime, currentCamera, aspectRatio, false);
-                aiPlayers[i] = dude;
                 currentPlayer++;
             }
         }
@@ -827,7 +824,6 @@ namespace AvaBash
         private bool HandlePlayerInput(InputState input, PlayerIndex playerIndex, SignedInGamer gamer, GameTime gameTime)
         {
             // look up inputs for the active player profile
-            KeyboardState keyboardState = input.CurrentKeyboardStates[(int)playerIndex];
             GamePadState gamePadState = input.CurrentGamePadStates[(int)playerIndex];
 
             // The game pauses either if the user presses the pause button, or if

@@ -257,8 +257,7 @@ namespace AvaBash
         /// </summary>
         private void ScoreSort(ref List<Highscore> hsList, SortOrder sortOrder)
         {
-            Highscore tempHold = new Highscore();
-            Highscore tempObj = new Highscore();
+            Highscore tempHold;
             for (int j = 0; j < hsList.Count; j++)
             {
                 for (int c = 0; c < hsList.Count; c++)
@@ -267,8 +266,7 @@ namespace AvaBash
                     if (sortOrder == SortOrder.Descending && hsList[c].Score < hsList[j].Score)
                     {
                         tempHold = hsList[j];
-                        tempObj = hsList[c];
-                        hsList[j] = tempObj;
+                        hsList[j] = hsList[c];
                         hsList[c] = tempHold;
                     }
 
@@ -276,8 +274,7 @@ namespace AvaBash
                     if (sortOrder == SortOrder.Ascending && hsList[c].Score > hsList[j].Score)
                     {
                         tempHold = hsList[j];
-                        tempObj = hsList[c];
-                        hsList[j] = tempObj;
+                        hsList[j] = hsList[c];
                         hsList[c] = tempHold;
                     }
                 }

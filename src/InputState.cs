@@ -4,14 +4,13 @@ using Microsoft.Xna.Framework.Input;
 namespace AvaBash
 {
     /// <summary>
-    /// Reads the keyboards and pads of the four players once a frame and answers which buttons
-    /// were newly pressed.
+    /// Reads the pads of the four players once a frame and answers which buttons were newly
+    /// pressed.
     /// </summary>
     public class InputState
     {
         public const int MaxInputs = 4;
 
-        public readonly KeyboardState[] CurrentKeyboardStates = new KeyboardState[MaxInputs];
         public readonly GamePadState[] CurrentGamePadStates = new GamePadState[MaxInputs];
 
         public readonly GamePadState[] LastGamePadStates = new GamePadState[MaxInputs];
@@ -27,7 +26,6 @@ namespace AvaBash
             {
                 LastGamePadStates[i] = CurrentGamePadStates[i];
 
-                CurrentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
                 CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
 
                 if (CurrentGamePadStates[i].IsConnected)

@@ -437,7 +437,6 @@ namespace AvaBash
                         // pedestals they were placed on.
                         for (int botCount = 0; botCount < aiPlayers.Count; botCount++)
                         {
-                            AvatarDude bot = aiPlayers[botCount];
                             playerScores.Add(new PlayerScore(aiPlayers[botCount].GamerTag, 
                                 PlayerScore.PlayerTypes.AI, GetPedestalPosition(index).Y));
                             index++;
@@ -926,11 +925,6 @@ namespace AvaBash
 
             for (int index = 0; index < aiPlayers.Count; index++)
             {
-                AvatarDude bot = aiPlayers[index];
-
-                Vector3 forward = Vector3.Zero;
-                Vector3 velocity = Vector3.Zero;
-
                 // Same pedestal snap as for humans. currentPlayer counts up per bot, so each bot
                 // gets the next pedestal.
                 if (!positionsSet)
@@ -1024,7 +1018,6 @@ namespace AvaBash
                 }
                 aiPlayers[index].UpdateAvatarMovement(gameTime, Vector2.Zero);
                 aiPlayers[index].Update(gameTime, currentCamera, aspectRatio, false);
-                aiPlayers[index] = bot;
                 // Moves on to the next bot's pedestal.
                 currentPlayer++;
             }

@@ -203,7 +203,7 @@ namespace AvaBash
                             thisOne = new AvatarDude(signedInGamer.Gamertag, playerStartPositions[playerCount - 1], AvatarDescription.CreateRandom());
                         }
 
-                        thisOne.GamerPic = signedInGamer.GetProfile().GamerPicture; ;
+                        thisOne.GamerPic = signedInGamer.GetProfile().GamerPicture;
 
                         for (int i = 0; i < thisOne.IdleAnimations.Length; i++)
                         {
@@ -864,8 +864,6 @@ namespace AvaBash
 
             for (int i = 0; i < aiPlayers.Count; i++)
             {
-                AvatarDude dude = aiPlayers[i];
-
                 // AI avatars take the pedestals that follow the human ones. currentPlayer starts
                 // at the number of human tags.
                 if (!positionsSet)
@@ -967,9 +965,6 @@ namespace AvaBash
                 }
                 aiPlayers[i].UpdateAvatarMovement(gameTime, Vector2.Zero);
                 aiPlayers[i].Update(gameTime,currentCamera, aspectRatio, false);
-                // dude already points at aiPlayers[i], so this assignment puts back the same
-                // reference.
-                aiPlayers[i] = dude;
                 currentPlayer++;
             }
         }
@@ -1021,7 +1016,6 @@ namespace AvaBash
 
         bool HandlePlayerInput(InputState input, PlayerIndex playerIndex, SignedInGamer gamer, GameTime gameTime)
         {
-            KeyboardState keyboardState = input.CurrentKeyboardStates[(int) playerIndex];
             GamePadState gamePadState = input.CurrentGamePadStates[(int) playerIndex];
 
             // The game pauses either if the user presses the pause button, or if

@@ -115,9 +115,6 @@ namespace AvaBash
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
-
-            // This calls base.IsActive, through the IsActive property that wraps it.
-            bool t_IsActive = IsActive;
         }
 
         /// <summary>
@@ -150,10 +147,6 @@ namespace AvaBash
         /// </summary>
         bool HandlePlayerInput(InputState input, PlayerIndex playerIndex)
         {
-            // Look up the input for the active player profile
-            KeyboardState keyboardState = input.CurrentKeyboardStates[(int)playerIndex];
-            GamePadState gamePadState = input.CurrentGamePadStates[(int)playerIndex];
-
             PlayerIndex actualPlayerIndex;
 
             // continue once the player presses A
@@ -175,10 +168,6 @@ namespace AvaBash
         public override void Draw(GameTime gameTime)
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-
-            Rectangle fullScreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
             // SaveState restores the device render states after End, so the 3D drawing on the
             // screens behind is not disturbed.

@@ -342,7 +342,6 @@ namespace AvaBash
                         }
                         for (int aiCount = 0; aiCount < aiPlayers.Count; aiCount++)
                         {
-                            AvatarDude dude = aiPlayers[aiCount];
                             this.playerScores.Add(new PlayerScore(aiPlayers[aiCount].GamerTag,
                                 PlayerScore.PlayerTypes.AI, GetPedestalPosition(count).Y));
                             count++;
@@ -788,7 +787,6 @@ namespace AvaBash
             }
             for (int i = 0; i < aiPlayers.Count; i++)
             {
-                AvatarDude dude = aiPlayers[i];
                 if (!positionsSet)
                 {
                     aiPlayers[i].CurrentType = AnimationType.Idle1;
@@ -892,9 +890,6 @@ namespace AvaBash
                 aiPlayers[i].UpdateAvatarMovement(gameTime, new Vector2(0, 0));
 
                 aiPlayers[i].Update(gameTime, currentCamera, aspectRatio, false);
-                // dude was read from the same slot before the updates, so writing it back keeps
-                // the list entry unchanged.
-                aiPlayers[i] = dude;
                 currentPlayer++;
             }
         }
@@ -939,10 +934,9 @@ namespace AvaBash
 
         private bool HandlePlayerInput(InputState input, PlayerIndex playerIndex, SignedInGamer gamer, GameTime gameTime)
         {
-            PlayerIndex gamepadPlayerIndex = playerIndex;
-            GamePadState gamePadState = input.CurrentGamePadStates[(int)gamepadPlayerIndex];
+            GamePadState gamePadState = input.CurrentGamePadStates[(int)playerIndex];
             bool gamePadDisconnected = !gamePadState.IsConnected &&
-                                       input.GamePadWasConnected[(int)gamepadPlayerIndex];
+                                       input.GamePadWasConnected[(int)playerIndex];
             // A controller that was connected and has since been unplugged pauses the game just
             // like pressing Start.
             if (input.IsPauseGame(playerIndex) || gamePadDisconnected)
