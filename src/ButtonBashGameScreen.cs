@@ -872,7 +872,7 @@ namespace AvaBash
 
             if (elapsedAfterApplause >= WAITAFTERAPPLAUSE)
             {
-                if (input.IsNewButtonPress(Buttons.A, playerIndex, out player))
+                if (input.IsNewButtonPress(GOTONEXTBUTTON, playerIndex, out player))
                 {
                     LoadingScreen.Load(ScreenManager, true, null, new BackgroundScreen(), new MenuScreen());
                 }

@@ -200,7 +200,7 @@ namespace AvaBash
             float scale = 0.5f;
             Vector2 buttonVector = new Vector2(backgroundRectangle.X + BUTTONADJUST + BUTTONADJUST,
                 backgroundRectangle.Y + backgroundRectangle.Height -
-            ScreenManager.SmallA.Height * scale - 10);
+            ScreenManager.SmallA.Height * scale - BUTTONADJUST);
             if (IncludeOk())
             {
                 ButtonHelper.Draw(ScreenManager.SmallA, okButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle,
@@ -210,9 +210,9 @@ namespace AvaBash
             // The right button is placed using the width of the "No" label whatever the cancel
             // text actually is.
             Vector2 buttonVectorB = new Vector2(backgroundRectangle.X + backgroundRectangle.Width - 
-                       ScreenManager.SmallB.Width * scale - ScreenManager.Font.MeasureString(Resources.No).X + 10,
+                       ScreenManager.SmallB.Width * scale - ScreenManager.Font.MeasureString(Resources.No).X + BUTTONADJUST,
                 backgroundRectangle.Y + backgroundRectangle.Height -
-                    ScreenManager.SmallB.Height * scale - 10);
+                    ScreenManager.SmallB.Height * scale - BUTTONADJUST);
             if (IncludeCancel())
             {
                 ButtonHelper.Draw(ScreenManager.SmallB, cancelButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Left,
@@ -224,7 +224,7 @@ namespace AvaBash
             {
                 // The Buy button is centred horizontally between the ok and cancel buttons.
                 Vector2 buttonVectorTrial = new Vector2(backgroundRectangle.X + backgroundRectangle.Width/2 - ScreenManager.SmallX.Width * scale/2,
-                    backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallB.Height * scale - 10);
+                    backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallB.Height * scale - BUTTONADJUST);
                 ButtonHelper.Draw(ScreenManager.SmallX, Resources.Buy, spriteBatch, ButtonHelper.TextAlignment.MiddleTop,
                     ButtonHelper.TextPosition.Top, buttonVectorTrial, ScreenManager.Font, Color.White, scale);
             }

@@ -70,8 +70,8 @@ namespace AvaBash
         /// </summary>
         Vector3[] playerStartPositions;
         /// <summary>
-        /// Must match the Y given to the four pedestals in LoadAssets. The step size is worked out
-        /// from this value and finalY.
+        /// The Y given to the four pedestals in LoadAssets. The step size is worked out from this
+        /// value and finalY.
         /// </summary>
         float startY = -2.5133057f;
         /// <summary>
@@ -965,7 +965,7 @@ namespace AvaBash
                             aiPlayers[index].MoveThisUpdate = false;
                         }
                     }
-                    else if ((int)aiPlayers[index].CurrentType < 6 && placingDone)
+                    else if (aiPlayers[index].CurrentType < AnimationType.Commiserate1 && placingDone)
                     {
                         if (GetPosition(aiPlayers[index].GamerTag) > 1)
                         {
@@ -1532,10 +1532,10 @@ namespace AvaBash
             yTex = content.Load<Texture2D>("Assets\\buttons\\Y");
 
             // All four start at startY. The X values line up with the avatar spots in GetPedestal.
-            ScreenManager.Pedestal1.Position = new Vector3(-6.5f, -2.5133057f, 0);
-            ScreenManager.Pedestal2.Position = new Vector3(-2f, -2.5133057f, 0);
-            ScreenManager.Pedestal3.Position = new Vector3(2f, -2.5133057f, 0);
-            ScreenManager.Pedestal4.Position = new Vector3(6.5f, -2.5133057f, 0);
+            ScreenManager.Pedestal1.Position = new Vector3(-6.5f, startY, 0);
+            ScreenManager.Pedestal2.Position = new Vector3(-2f, startY, 0);
+            ScreenManager.Pedestal3.Position = new Vector3(2f, startY, 0);
+            ScreenManager.Pedestal4.Position = new Vector3(6.5f, startY, 0);
         }
 
         /// <summary>

@@ -444,7 +444,7 @@ namespace AvaBash
                                     // Seven equal steps span the full climb: (2.5133057 + 2) / 7 ≈
                                     // 0.645 per correct answer, so the seventh answer puts a
                                     // pedestal at or above finalY and IsWinner turns true.
-                                    float moveAmount = ((Math.Abs(startY) + Math.Abs(finalY)) / 7);
+                                    float moveAmount = ((Math.Abs(startY) + Math.Abs(finalY)) / GOES);
                                     // The avatar rises only when the pedestal moved, keeping the
                                     // pair level; a pedestal already at finalY stays put.
                                     if (MovePedestal(currentPlayer, moveAmount))
@@ -817,7 +817,7 @@ namespace AvaBash
                         }
                         if (aiPlayers[i].MoveThisUpdate)
                         {
-                            float moveAmount = ((Math.Abs(startY) + Math.Abs(finalY)) / 7);
+                            float moveAmount = ((Math.Abs(startY) + Math.Abs(finalY)) / GOES);
 
                             if (MovePedestal(currentPlayer, moveAmount))
                             {
@@ -1261,10 +1261,9 @@ namespace AvaBash
                                 break;
                         }
 
-                        // The row of four buttons is centred using width × 4, so it only lines up
-                        // while NUMBEROFBUTTONS is 4.
+                        // The row is centred by taking off half of NUMBEROFBUTTONS texture widths.
                         spriteBatch.Draw(buttonTexture, new Rectangle(
-                            (int)(ScreenManager.ViewPort.Width / 2 - (buttonTexture.Width * scale * 4) / 2 + move),
+                            (int)(ScreenManager.ViewPort.Width / 2 - (buttonTexture.Width * scale * NUMBEROFBUTTONS) / 2 + move),
                             (int)(ScreenManager.ViewPort.TitleSafeArea.Y + ScreenManager.ViewPort.TitleSafeArea.Height) - (int)(buttonTexture.Width * scale),
                             (int)(buttonTexture.Width * scale), (int)(buttonTexture.Height * scale)),
                             null, Color.White);
