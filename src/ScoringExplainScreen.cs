@@ -29,9 +29,6 @@ namespace AvaBash
 
         Texture2D bgImage;
 
-        // whether this screen is currently active
-        bool IsActive { get { return base.IsActive; } }
-
         /// <summary>
         /// The text is reset to empty on every load and nothing else here sets it, so the drawn
         /// text is empty.
